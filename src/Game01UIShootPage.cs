@@ -1,4 +1,3 @@
-using NewMath;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

@@ -70,6 +70,7 @@ public class Game01DataPlayer {
     public static float fHitBullet = 0;
     public static float fMissBullet = 0;
     public static bool bIsHit;
+    public static bool bIsFail;
     public static float fTotalTime = 0;
 
     // totalbullet, level을 위해 추가하여

@@ -7,7 +7,7 @@ using System;
 
 /// <summary>
 /// The shoot-stage UI. It builds the board, runs timed stages, and turns shots into hits, misses,
-/// lost chances and lives. Results are stored in GameDataPlayer and GameDataUtil.
+/// lost chances and lives. Results are stored in Game01DataPlayer and Game01DataUtil.
 /// </summary>
 public class GameUIShootPage : Singleton<GameUIShootPage>
 {
@@ -181,7 +181,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         intLife = tfInfoLifeList.childCount;
         intChance = tfInfoChanceList.childCount;
 
-        GameDataPlayer.bIsFail = false;
+        Game01DataPlayer.bIsFail = false;
 
         listGoTargets = new List<GameObject>();
         #region Mission
@@ -213,8 +213,8 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         COLOR_UNACTIVE = new Color(0.2f, 0.2f, 0.2f);
 
         movedText.StartA();
-        GameDataPlayer.ResetTotalData();
-        GameDataUtil.DataReset();
+        Game01DataPlayer.ResetTotalData();
+        Game01DataUtil.DataReset();
         StartCoroutine(BulletDestroy());
         SetActive(true);
 
@@ -248,13 +248,13 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
         // The bullet count doubles as a 1-based index into BulletList children, and
         // DisableBulletByTime uses it to find this bullet's marker.
-        GameDataPlayer.fBulletCount++;
+        Game01DataPlayer.fBulletCount++;
         lastBulletRectPosition = v2RectPoint;
 
         if (show)
         {
             MHGameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, v2RectPoint);
-            StartCoroutine(DisableBulletByTime(fHideBulletTime, GameDataPlayer.fBulletCount));
+            StartCoroutine(DisableBulletByTime(fHideBulletTime, Game01DataPlayer.fBulletCount));
         }
 
         string sShootType = ""; // HitH, MissB
@@ -274,7 +274,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         else
         {
             shootedTarget = wrongTarget;
-            GameDataPlayer.fMissBullet++;
+            Game01DataPlayer.fMissBullet++;
             totalMissTargetCount++;
 
             sShootType = "MissB";
@@ -296,7 +296,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
             isRound = false;
         }
 
-        SingletonA<GameUINotifyPage>.Instance.SetActive(false);
+        SingletonA<Game01UINotifyPage>.Instance.SetActive(false);
     }
 
     IEnumerator Timer()
@@ -587,9 +587,9 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         // Captures a centred 9:16 strip of the screen into the slot for m_nRoundIndex. For
         // example, on a 1920×1080 screen the strip is 607 px wide, starting at x≈656. ReadPixels
         // needs a rendered frame, such as after WaitForEndOfFrame.
-        GameDataUtil.m_ttTexture2Ds[m_nRoundIndex] = new Texture2D((int)(Screen.height / 1.7777778f), (int)Screen.height, TextureFormat.RGB24, false);
-        GameDataUtil.m_ttTexture2Ds[m_nRoundIndex].ReadPixels(new Rect(Screen.width / 2 - Screen.height / 1.7777778f / 2, 0, Screen.height / 1.7777778f, Screen.height), 0, 0);
-        GameDataUtil.m_ttTexture2Ds[m_nRoundIndex].Apply();
+        Game01DataUtil.m_ttTexture2Ds[m_nRoundIndex] = new Texture2D((int)(Screen.height / 1.7777778f), (int)Screen.height, TextureFormat.RGB24, false);
+        Game01DataUtil.m_ttTexture2Ds[m_nRoundIndex].ReadPixels(new Rect(Screen.width / 2 - Screen.height / 1.7777778f / 2, 0, Screen.height / 1.7777778f, Screen.height), 0, 0);
+        Game01DataUtil.m_ttTexture2Ds[m_nRoundIndex].Apply();
     }
 
     IEnumerator RoundEnd()
@@ -610,19 +610,19 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
             time = SingletonA<Setting>.Instance.GetValueInt("nLimitTime") * 1000f;
         }
 
-        GameDataPlayer.fTotalTime = time;
-        GameDataPlayer.fTotalHitBullet += GameDataPlayer.fHitBullet;
-        GameDataPlayer.fTotalMissBullet += GameDataPlayer.fMissBullet;
-        GameDataPlayer.fTotalBulletCount += GameDataPlayer.fBulletCount;
+        Game01DataPlayer.fTotalTime = time;
+        Game01DataPlayer.fTotalHitBullet += Game01DataPlayer.fHitBullet;
+        Game01DataPlayer.fTotalMissBullet += Game01DataPlayer.fMissBullet;
+        Game01DataPlayer.fTotalBulletCount += Game01DataPlayer.fBulletCount;
 
-        float totalTimer = GameDataPlayer.fTotalTime;
+        float totalTimer = Game01DataPlayer.fTotalTime;
         int missionType = 0;
         int sceneType = (int)MHSceneManager.SCENE_TYPE.SHOOT;
         int hitBulletCount = totalRoundHitBulletCount;
         int missBulletCount = totalRoundMissBulletCount;
         int missTargetCount = totalMissTargetCount;
-        float totalBulletCount = GameDataPlayer.fTotalBulletCount;
-        float totalGameTime = GameDataPlayer.fTotalTime;
+        float totalBulletCount = Game01DataPlayer.fTotalBulletCount;
+        float totalGameTime = Game01DataPlayer.fTotalTime;
 
         // The order of this array is the record layout. Readers of m_listPushData index into it by
         // position, so it must not be reordered.
@@ -630,7 +630,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         DataReset();
 
         // The newest result goes first in the list.
-        GameDataUtil.m_listPushData.Insert(0, pushData);
+        Game01DataUtil.m_listPushData.Insert(0, pushData);
 
         // Proc returns 2 from now on, which the outside caller takes as finished. It also ends the
         // Timer coroutine.
@@ -641,8 +641,8 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
     {
         yield return new WaitForEndOfFrame();
 
-        SingletonA<GameUINotifyPage>.Instance.SetNotifyText("End");
-        SingletonA<GameUINotifyPage>.Instance.SetActive(true);
+        SingletonA<Game01UINotifyPage>.Instance.SetNotifyText("End");
+        SingletonA<Game01UINotifyPage>.Instance.SetActive(true);
     }
 
     public void OnKeypadBegan(string keys)
@@ -656,7 +656,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
             StopCorRound();
 
             SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
-            GameDataPlayer.bIsFail = true;
+            Game01DataPlayer.bIsFail = true;
 
             Singleton<MHTime>.Instance.StopCount();
             StartCoroutine(RoundEnd());
@@ -687,7 +687,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         }
         else
         {
-            SingletonA<GameUINotifyPage>.Instance.GetActive();
+            SingletonA<Game01UINotifyPage>.Instance.GetActive();
         }
     }
 
@@ -733,7 +733,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
         // Skips the lookup when the markers have been cleared, so a timer that outlives a reset
         // does nothing.
-        if (fNowBulletNumber <= GameDataPlayer.fBulletCount && m_goBulletList.transform.childCount > 0)
+        if (fNowBulletNumber <= Game01DataPlayer.fBulletCount && m_goBulletList.transform.childCount > 0)
         {
             // Assumes the markers under BulletList are in creation order and one per counted shot.
             // Shots fired with show false increase the count without adding a marker, which shifts
@@ -748,7 +748,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         Debug.Log("DataReset");
         m_bTimeOut = false;
 
-        GameDataPlayer.ResetNowData();   // 그냥 기록위해 호출하는 것
+        Game01DataPlayer.ResetNowData();   // 그냥 기록위해 호출하는 것
 
         StartCoroutine(BulletDestroy());
     }
@@ -793,7 +793,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
     }
     public void Close()
     {
-        SingletonA<GameUINotifyPage>.Instance.SetActive(false);
+        SingletonA<Game01UINotifyPage>.Instance.SetActive(false);
 
         m_bIsRound = false;
 

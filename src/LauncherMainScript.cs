@@ -1,4 +1,3 @@
-using Math;
 using System.Collections;
 using System.Collections.Generic;
 using System;

@@ -1,4 +1,4 @@
-using BELVENOR;
+using static LauncherMainScript;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -849,7 +849,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
     /// <summary> 패키지 체크 </summary>
     /// <param name="start"> 패키지체크 활성/비활성 </param>
     /// <param name="txt"> 패키지체크 텍스트 문구 </param>
-    public void PackageCheck(bool start, string txt)
+    public void PackageCheck(bool start, string txt = null)
     {
         bIsCheckRun = start;
         if (bIsCheckRun)

@@ -30,6 +30,7 @@ public class Nativeuart : Singleton<Nativeuart>
 		if (Application.platform == RuntimePlatform.Android)
 		{
 			Debug.Log("Run USB uart");
+			nu = new AndroidJavaClass("com.fentador.nativeuart.Nativeuart");
 			ComPortInit();
 		}
 	}

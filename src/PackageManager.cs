@@ -10,6 +10,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading;
 using Debug = UnityEngine.Debug;
+using static LauncherMainScript;
 public class PackageManager : Singleton<PackageManager>
 {
     private string strInstallPackage = "";

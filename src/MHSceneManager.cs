@@ -1,0 +1,7 @@
+public static class MHSceneManager
+{
+    public enum SCENE_TYPE
+    {
+        SHOOT
+    }
+}
