@@ -52,6 +52,7 @@ public class Game01MainScript : MonoBehaviour {
         SingletonA<MHAlwaysOnTop>.Instance.BringWindowToTop();
         SingletonA<Setting>.Instance.Load("setting_game1");
         SingletonA<Game01UINotifyPage>.Instance.Close();
+        SingletonA<Game01UIResultPage>.Instance.Close();
         Singleton<Game01UIShootPage>.Instance.Close();
         Singleton<Game01UIShooterReadyPage>.Instance.Close();
 
@@ -111,6 +112,7 @@ public class Game01MainScript : MonoBehaviour {
 
         Singleton<Game01UIShootPage>.Instance.Shooting(x, y, true);
         Singleton<Game01UIShooterReadyPage>.Instance.UIOnClick(x, y, true);
+        SingletonA<Game01UIResultPage>.Instance.UIOnClick(x, y);
     }
 
     /// <summary>
@@ -130,6 +132,7 @@ public class Game01MainScript : MonoBehaviour {
 
         Singleton<Game01UIShootPage>.Instance.Shooting(x, y, show);
         Singleton<Game01UIShooterReadyPage>.Instance.UIOnClick(x, y, show);
+        SingletonA<Game01UIResultPage>.Instance.UIOnClick(x, y);
     }
 
     /// <summary>
@@ -162,6 +165,7 @@ public class Game01MainScript : MonoBehaviour {
 
         Singleton<Game01UIShootPage>.Instance.OnKeypadBegan(keys);
         Singleton<Game01UIShooterReadyPage>.Instance.OnKeypadBegan(keys);
+        SingletonA<Game01UIResultPage>.Instance.OnKeypadBegan(keys);
     }
 
     /// <summary>
@@ -233,9 +237,18 @@ public class Game01MainScript : MonoBehaviour {
 
                 int proc = Singleton<Game01UIShootPage>.Instance.Proc();
 
-                // Shoot page result 3 returns to the ready page for another round; 4 ends the
-                // game.
-                if (proc == 3) {
+                // Shoot page result 2 ends the round (its notice shows for 2 s, then the result
+                // page opens), 3 returns to the ready page for another round and 4 ends the game.
+                if (proc == 2) {
+
+                    yield return new WaitForSeconds(2f);
+
+                    Singleton<Game01UIShootPage>.Instance.Close();
+                    SingletonA<Game01UIResultPage>.Instance.StartA(0);
+
+                    eGAME_STATE = GAME_STATE.RESULT;
+                }
+                else if (proc == 3) {
 
                     Singleton<Game01UIShootPage>.Instance.Close();
                     Singleton<Game01UIShooterReadyPage>.Instance.StartShow();
@@ -248,6 +261,23 @@ public class Game01MainScript : MonoBehaviour {
                 }
             }
             // show result
+            else if (eGAME_STATE == GAME_STATE.RESULT) {
+
+                int proc = SingletonA<Game01UIResultPage>.Instance.Proc();
+
+                // Agree goes back to the ready page for another round; Home ends the game.
+                if (proc == 1) {
+
+                    SingletonA<Game01UIResultPage>.Instance.Close();
+                    Singleton<Game01UIShooterReadyPage>.Instance.StartShow();
+
+                    eGAME_STATE = GAME_STATE.SHOOTER;
+                }
+                else if (proc == 2) {
+
+                    eGAME_STATE = GAME_STATE.END;
+                }
+            }
             else if (eGAME_STATE == GAME_STATE.END) {
 
                 if (Application.platform == RuntimePlatform.WindowsPlayer || Application.platform == RuntimePlatform.WindowsEditor) {

@@ -69,6 +69,8 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
         movedText.StartA();
 
         ReSize();
+
+        StartCoroutine(LimitOverCheck());
     }
     /// <summary>
     /// 오브젝트 크기 설정(타겟 종류에 크기에 달려 있다.)
@@ -251,6 +253,9 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
         // beep 사운드.
         SingletonA<AudioPlayer>.Instance.Play("Etc", "Beep", false);
 
+        // 타이머 시간 설정.
+        Singleton<MHTime>.Instance.CountSet(0, 0, 0, SingletonA<Setting>.Instance.GetValueInt("nLimitTime"));
+
         // 라운드 시작.
         m_bIsRound = true;
     }
@@ -428,6 +433,8 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
                 userShootHistory.Add(new Game01UIShootPage.UserShootHistory(fPointX, fPointY, true));
             else if(sResult.Equals("MissA"))
                 userShootHistory.Add(new Game01UIShootPage.UserShootHistory(fPointX, fPointY, false));
+
+            CheckUsedUpAllBullet();
         }
 
         return sResult;

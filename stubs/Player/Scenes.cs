@@ -54,6 +54,11 @@ public static class Scenes
         Node(notify, "GoodShoot", 540, 960, typeof(Text)).GetComponent<Text>().text = "GOOD SHOOT";
         Node(notify, "TimeOut", 540, 960, typeof(Text)).GetComponent<Text>().text = "TIME OUT";
 
+        GameObject result = Node(canvas, "GameResult", 540, 960);
+        GameObject resultButtons = Node(result, "TwoBtn", 540, 700);
+        Button(resultButtons, "Agree Button", 340, 700);
+        Button(resultButtons, "Home Button", 740, 700);
+
         GameObject bullet = new GameObject("Bullet");
         Node(bullet, "Count Text", 0, 0, typeof(Text));
         Node(bullet, "Anim", 0, 0, typeof(Image), typeof(PrefabBulletAnim));
