@@ -1,3 +1,4 @@
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -41,6 +42,58 @@ namespace Tests
             Color32 c = Game01DataUtil.HexToColor("FF001F80");
 
             Assert.Equal((255, 0, 31, 128), (c.r, c.g, c.b, c.a));
+        }
+
+        private static Vector3 NewestBullet()
+        {
+            Transform list = Cabinet.Get("PlayerUI/ShootPanel/BulletList").transform;
+            return list.GetChild(list.childCount - 1).localPosition;
+        }
+
+        [Fact]
+        public void ShotFromTheBackLandsWhereItHitAfterThePairsSwap()
+        {
+            Cabinet.Boot("game01", data => System.IO.File.WriteAllText(data + "/Config/config.json",
+                "{\"type\":1,\"SB\":true,\"effectvolume\":80,\"shotpointsize\":50,\"subtype\":\"A\"}"));
+            Cabinet.Do("key Return");
+
+            Cabinet.Do("shot 300 1300");
+
+            Vector3 p = NewestBullet();
+            Assert.InRange(p.x, 300 - 540 - 3, 300 - 540 + 3);
+            Assert.InRange(p.y, 1300 - 960 - 3, 1300 - 960 + 3);
+        }
+
+        [Fact]
+        public void SensorFrameWithoutTemperatureIsSolvedAtThirtyDegrees()
+        {
+            Cabinet.Boot("game01");
+            Cabinet.Do("key Return");
+            int[] t = ShotSensor.ArrivalTimes(SingletonA<Warning>.Instance.m_json, 800, 1920 - 1200, 32, 0, 30);
+
+            Cabinet.Do($"sensor {{\"C1\":{t[0]},\"C2\":{t[1]},\"C3\":{t[2]},\"C4\":{t[3]}}}");
+
+            Vector3 p = NewestBullet();
+            Assert.InRange(p.x, 800 - 540 - 3, 800 - 540 + 3);
+            Assert.InRange(p.y, 1200 - 960 - 3, 1200 - 960 + 3);
+        }
+
+        [Fact]
+        public void DeviceFrameHidesTheConnectPanelAndKeypadFramesActAsKeys()
+        {
+            Cabinet.Boot("game01");
+            Assert.True(Cabinet.Shown("ConnectPanel"));
+
+            Cabinet.Do("sensor {\"DEV\":\"SENSOR\"}");
+            Assert.False(Cabinet.Shown("ConnectPanel"));
+
+            Cabinet.Do("arcade {R}");
+            Assert.True(Cabinet.Shown("ShooterPanel/TwoBtn/Home Button/Select Image"));
+            Cabinet.Do("arcade {L}");
+            Cabinet.Do("arcade {S}");
+            Assert.True(Cabinet.Shown("PlayerUI/ShootPanel"));
+            Assert.True(Singleton<MHSerialInterface>.Instance.bIsConnectSensor);
+            Assert.True(Singleton<MHSerialInterface>.Instance.bIsConnectKeypad);
         }
     }
 }
