@@ -27,6 +27,7 @@ public class LibAES256 : Singleton<LibAES256>
             byte[] data = new byte[aes.IV.Length + cipher.Length];
             Buffer.BlockCopy(aes.IV, 0, data, 0, aes.IV.Length);
             Buffer.BlockCopy(cipher, 0, data, aes.IV.Length, cipher.Length);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
             File.WriteAllBytes(path, data);
         }
     }

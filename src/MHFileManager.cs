@@ -25,10 +25,6 @@ public static class MHFileManager
     /// </summary>
     public static void Write(string path, string text)
     {
-        string dir = Path.GetDirectoryName(path);
-        if (!string.IsNullOrEmpty(dir))
-            Directory.CreateDirectory(dir);
-
         Singleton<LibAES256>.Instance.Write(path, text);
     }
 

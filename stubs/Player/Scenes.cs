@@ -12,6 +12,8 @@ public static class Scenes
     {
         ResetSingletons();
         Engine.Reset(dataPath);
+        // The scripts' Windows paths (C:\FentaDor\...) are plain file names here, kept in the data folder.
+        System.IO.Directory.SetCurrentDirectory(Application.persistentDataPath);
         GameObject canvas = Node(null, "Canvas", 540, 960);
         canvas.AddComponent<RectTransform>().sizeDelta = new Vector2(1080, 1920);
         new GameObject("Main Camera", typeof(Camera));
