@@ -92,8 +92,7 @@ public partial class LauncherMainScript : MonoBehaviour
         Singleton<MHSerialInterface>.Instance.SetCallbackTouchEnded(OnTouchesEndedPort);
         Singleton<MHSerialInterface>.Instance.SetCallbackKeypadBegan(OnKeypadBegan);
 
-        // PORTOPEN has no branch in CoProc, so the loop idles until something outside this file
-        // moves the state on.
+        // PORTOPEN: the ports are open; CoProc moves on to BOOTNETWORKCHK on its first pass.
         eGAME_STATE = GAME_STATE.PORTOPEN;
 
         // Serial JSON is sent to the boot page first, and the boot page's Close clears this
@@ -236,6 +235,8 @@ public partial class LauncherMainScript : MonoBehaviour
         while (true)
         {
             yield return null;
+            if (eGAME_STATE == LauncherMainScript.GAME_STATE.PORTOPEN)
+                eGAME_STATE = LauncherMainScript.GAME_STATE.BOOTNETWORKCHK;
             if (eGAME_STATE == LauncherMainScript.GAME_STATE.BOOTNETWORKCHK)
             {
                 Singleton<LauncherUIBootPage>.Instance.SetActive(true);

@@ -1,13 +1,269 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.Networking;
+using UnityEngine.UI;
 
+/// <summary>
+/// Product registration: shows the machine's PCB serial and asks the licence server about it. Proc
+/// codes: 1 boot (the server accepted the registration), 2 quit, 3 settings. While the launcher runs
+/// LoopLoginCheck asks the server again and again; a refusal clears "checkPass", so only the base
+/// packages may run from then on.
+/// </summary>
 public class LauncherUIProductPage : Singleton<LauncherUIProductPage>
 {
-    public void StartA() { }
-    public void StartShow(bool bIsShow, bool bIsSetting) { }
-    public void ProductRegister(bool bIsRegister) { }
-    public void LoopLoginCheck() { }
-    public bool UIOnClick(float x, float y) { return false; }
-    public void OnKeypadBegan(string keys) { }
-    public int Proc() { return 0; }
-    public void Close() { }
+    // Panel
+    private GameObject m_goProductPanel;
+
+    private Text m_txtSerial;
+    private Text m_txtMessage;
+    private GameObject[] m_goButtons; // 0 = Register, 1 = Setting, 2 = Quit
+
+    // Value
+    private int m_nRet;
+    private int m_nSelect;
+    private bool m_bIsRequest;
+
+    private Coroutine coLoginCheck;
+
+    // Seconds between two login checks.
+    public float fLoginCheckTime = 60f;
+
+    private string strRegisterURL = "http://launcher-server.example:38172/bbs/SMT.ProductRegister.php";
+    private string strLoginCheckURL = "http://launcher-server.example:38172/bbs/SMT.LoginCheck.php";
+
+    private string strChecking = "CHECKING THE REGISTRATION...";
+    private string strNetworkError = "NETWORK ERROR.\nPLEASE CHECK THE NETWORK CONNECTION.";
+
+    public void StartA()
+    {
+        m_goProductPanel = GameObject.Find("ProductPanel");
+        m_goProductPanel.transform.localPosition = Vector3.zero;
+
+        m_txtSerial = m_goProductPanel.transform.Find("Serial Text").GetComponent<Text>();
+        m_txtMessage = m_goProductPanel.transform.Find("Message Text").GetComponent<Text>();
+
+        m_goButtons = new GameObject[3];
+        m_goButtons[0] = m_goProductPanel.transform.Find("Register Button").gameObject;
+        m_goButtons[1] = m_goProductPanel.transform.Find("Setting Button").gameObject;
+        m_goButtons[2] = m_goProductPanel.transform.Find("Quit Button").gameObject;
+    }
+
+    /// <summary>
+    /// bIsSetting: opened from the settings; the page is the same, its Setting button leads there.
+    /// </summary>
+    public void StartShow(bool bIsShow, bool bIsSetting)
+    {
+        m_nRet = 0;
+
+        m_txtSerial.text = string.Format("PCB SERIAL : {0}", GetPcbSerial());
+        m_txtMessage.text = "";
+
+        SelectButton(0);
+        m_goProductPanel.SetActive(bIsShow);
+    }
+
+    /// <summary>
+    /// true asks the server to register the serial, false asks for a login check of it; the answer
+    /// is shown on the page.
+    /// </summary>
+    public void ProductRegister(bool bIsRegister)
+    {
+        if (m_bIsRequest)
+            return;
+
+        StartCoroutine(CoProductRegister(bIsRegister ? strRegisterURL : strLoginCheckURL));
+    }
+
+    public void LoopLoginCheck()
+    {
+        if (coLoginCheck != null)
+            StopCoroutine(coLoginCheck);
+
+        coLoginCheck = StartCoroutine(CoLoopLoginCheck());
+    }
+
+    public bool UIOnClick(float x, float y)
+    {
+        if (!m_goProductPanel.activeInHierarchy)
+            return false;
+
+        GameObject hit = MHGameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+
+        SingletonA<InputDisplay>.Instance.Display(x, y);
+
+        int nIndex = Array.IndexOf(m_goButtons, hit);
+        if (nIndex < 0)
+        {
+            SingletonA<AudioPlayer>.Instance.Play("MissA", "MissA1");
+            return false;
+        }
+
+        SelectButton(nIndex);
+        ButtonAction(nIndex);
+        return true;
+    }
+
+    public void OnKeypadBegan(string keys)
+    {
+        if (!m_goProductPanel.activeInHierarchy)
+            return;
+
+        if (keys.CompareTo("U") == 0 || keys.CompareTo("L") == 0)
+        {
+            SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
+            SelectButton((m_nSelect + m_goButtons.Length - 1) % m_goButtons.Length);
+        }
+        else if (keys.CompareTo("D") == 0 || keys.CompareTo("R") == 0)
+        {
+            SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
+            SelectButton((m_nSelect + 1) % m_goButtons.Length);
+        }
+        else if (keys.CompareTo("S") == 0)
+        {
+            ButtonAction(m_nSelect);
+        }
+    }
+
+    public int Proc()
+    {
+        return m_nRet;
+    }
+
+    public void Close()
+    {
+        SingletonA<InputDisplay>.Instance.Clear();
+        m_goProductPanel.SetActive(false);
+    }
+
+    private void ButtonAction(int nIndex)
+    {
+        SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
+
+        if (nIndex == 0)
+            ProductRegister(true);
+        else if (nIndex == 1)
+            m_nRet = 3;
+        else if (nIndex == 2)
+            m_nRet = 2;
+    }
+
+    private void SelectButton(int nSelect)
+    {
+        m_nSelect = nSelect;
+        for (int i = 0; i < m_goButtons.Length; i++)
+            m_goButtons[i].transform.Find("Select Image").gameObject.SetActive(i == nSelect);
+    }
+
+    /// <summary>
+    /// The serial saved in "checkPcbSerial"; a machine without one gets a stable one made from its
+    /// name, saved for the next starts.
+    /// </summary>
+    private string GetPcbSerial()
+    {
+        string strSerial = SingletonA<ATSConfig>.Instance.GetValueString("checkPcbSerial");
+        if (!string.IsNullOrEmpty(strSerial))
+            return strSerial;
+
+        using (SHA256 sha = SHA256.Create())
+        {
+            byte[] hash = sha.ComputeHash(Encoding.UTF8.GetBytes(Environment.MachineName));
+            strSerial = BitConverter.ToString(hash, 0, 8).Replace("-", "");
+        }
+
+        SingletonA<ATSConfig>.Instance.m_json["checkPcbSerial"] = strSerial;
+        SingletonA<ATSConfig>.Instance.Save();
+
+        return strSerial;
+    }
+
+    /// <summary>
+    /// Posts the serial and the OS to the licence server; hands on its answer, or null when the
+    /// server cannot be reached or answers nothing readable.
+    /// </summary>
+    private IEnumerator CoRequest(string strURL, Action<JObject> callback)
+    {
+        List<IMultipartFormSection> formData = new List<IMultipartFormSection>();
+        formData.Add(new MultipartFormDataSection("mb_pcbserial", GetPcbSerial()));
+        formData.Add(new MultipartFormDataSection("mb_os", LauncherMainScript.strOS));
+
+        JObject answer = null;
+        using (UnityWebRequest uwr = UnityWebRequest.Post(strURL, formData))
+        {
+            uwr.timeout = 10;
+            yield return uwr.SendWebRequest();
+
+            if (uwr.isNetworkError || uwr.isHttpError)
+            {
+                Debug.Log(uwr.error);
+            }
+            else
+            {
+                try
+                {
+                    answer = JObject.Parse(uwr.downloadHandler.text);
+                }
+                catch (Exception e)
+                {
+                    Debug.Log(e);
+                }
+            }
+        }
+
+        callback(answer);
+    }
+
+    private IEnumerator CoProductRegister(string strURL)
+    {
+        m_bIsRequest = true;
+        m_txtMessage.text = strChecking;
+
+        JObject answer = null;
+        yield return StartCoroutine(CoRequest(strURL, a => answer = a));
+
+        m_bIsRequest = false;
+
+        if (answer == null)
+        {
+            m_txtMessage.text = strNetworkError;
+        }
+        else if ((string)answer["result"] == "success")
+        {
+            // Only the licence server's own acceptance registers the machine.
+            SingletonA<ATSConfig>.Instance.m_json["checkFile"] = true;
+            SingletonA<ATSConfig>.Instance.m_json["checkPass"] = true;
+            SingletonA<ATSConfig>.Instance.Save();
+            m_nRet = 1;
+        }
+        else
+        {
+            m_txtMessage.text = (string)answer["message"];
+        }
+    }
+
+    /// <summary>
+    /// Runs while the launcher runs. A refusal clears "checkPass" and saves it; an unreachable
+    /// server changes nothing.
+    /// </summary>
+    private IEnumerator CoLoopLoginCheck()
+    {
+        while (true)
+        {
+            JObject answer = null;
+            yield return StartCoroutine(CoRequest(strLoginCheckURL, a => answer = a));
+
+            if (answer != null && (string)answer["result"] != "success")
+            {
+                Debug.Log((string)answer["message"]);
+                SingletonA<ATSConfig>.Instance.m_json["checkPass"] = false;
+                SingletonA<ATSConfig>.Instance.Save();
+            }
+
+            yield return new WaitForSeconds(fLoginCheckTime);
+        }
+    }
 }

@@ -20,6 +20,9 @@ public static class Scenes
             case "game01":
                 Game01(canvas);
                 return new GameObject("Game01", typeof(Game01MainScript));
+            case "launcher":
+                Launcher(canvas);
+                return new GameObject("Launcher", typeof(LauncherMainScript));
             default:
                 throw new ArgumentException("unknown program: " + program);
         }
@@ -58,6 +61,113 @@ public static class Scenes
         Node(bullet, "Count Text", 0, 0, typeof(Text));
         Node(bullet, "Anim", 0, 0, typeof(Image), typeof(PrefabBulletAnim));
         Resources.Register("Prefab/Bullet", bullet);
+    }
+
+    /// <summary>The launcher's panels, all active: each page finds its objects in StartA, then Start closes them.</summary>
+    private static void Launcher(GameObject canvas)
+    {
+        GameObject boot = Node(canvas, "BootPanel", 540, 960);
+        Node(boot, "Ver Text", 540, 1850, typeof(Text));
+        Node(boot, "Quadrangle Image", 540, 960, typeof(Image));
+        Node(boot, "Inch Image", 540, 1200, typeof(Image));
+        Node(boot, "Line Image", 540, 400, typeof(Image));
+
+        GameObject warning = Node(canvas, "WarningPanel", 540, 960);
+        GameObject pages = Node(warning, "WarningPages", 540, 960);
+        for (int i = 0; i < 3; i++)
+            Node(pages, "Warning_" + i, 540, 1100, typeof(Image));
+        Button(warning, "Agree Button", 540, 300);
+        GameObject bootCheck = Node(warning, "Boot Check Image", 540, 960, typeof(Image));
+        Node(bootCheck, "Loading Image", 540, 960, typeof(Image));
+        bootCheck.SetActive(false);
+
+        GameObject post = Node(canvas, "CommandPostUIPanel", 540, 960);
+        Collider(Node(post, "Setting Image", 100, 1820, typeof(Image)), 150, 150);
+        GameObject tabs = Node(post, "Tab Background Image", 540, 960, typeof(Image));
+        string[] tabNames = { "Recent Tab Image", "Favorites Tab Image", "A-Z Tab Image" };
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject tab = Node(tabs, tabNames[i], 540, 960, typeof(Image));
+            Node(tab, "On", 340 + i * 250, 1820, typeof(Image));
+            Node(tab, "Off", 340 + i * 250, 1820, typeof(Image));
+            Collider(Node(tabs, "Tab " + i, 340 + i * 250, 1820), 240, 100);
+        }
+        Node(Node(Node(tabs, "Item View", 540, 960), "Viewport", 540, 960), "Thumbnail Root", 540, 960, typeof(ListLayout));
+        GameObject runCheck = Node(post, "Package Run Check Image", 540, 960, typeof(Image));
+        Node(runCheck, "Loding Image", 540, 960, typeof(Image));
+        Node(runCheck, "Run Text", 540, 800, typeof(Text));
+
+        GameObject master = Node(canvas, "MasterCommandPanel", 540, 960);
+        Node(master, "Title Image", 540, 1500, typeof(Image));
+        Button(master, "Master Button", 300, 900);
+        Button(master, "Slave Button", 780, 900);
+        Button(master, "Back Button", 540, 400);
+
+        GameObject setting = Node(canvas, "Setting Panel", 540, 960);
+        Node(setting, "Registration Text", 540, 1800, typeof(Text));
+        GameObject list = Node(setting, "Setting List", 540, 960);
+        string[] items = { "Type Item", "SB Item", "Volume Item", "Shot Point Item", "Subtype Item", "Sensor Check Item", "Product Register Item",
+            "Login Check Item", "Update Check Item", "Factory Reset Item", "Save Item", "Back Item", "Quit Item" };
+        for (int i = 0; i < items.Length; i++)
+        {
+            GameObject item = Node(list, items[i], 540, 1650 - i * 110, typeof(Image));
+            Collider(item, 900, 100);
+            Node(item, "Select Image", 540, 1650 - i * 110, typeof(Image)).SetActive(false);
+            Node(item, "Value Text", 800, 1650 - i * 110, typeof(Text));
+            if (i > 4)
+                continue;
+            Collider(Node(item, "Left Button", 650, 1650 - i * 110, typeof(Image)), 100, 100);
+            Collider(Node(item, "Right Button", 950, 1650 - i * 110, typeof(Image)), 100, 100);
+        }
+
+        GameObject sensor = Node(canvas, "SensorCheck Panel", 540, 960);
+        GameObject sensors = Node(sensor, "Sensor", 540, 1400);
+        for (int i = 1; i <= 4; i++)
+            Node(sensors, "sensor " + i, 100 + i * 180, 1400, typeof(Image));
+        Node(sensors, "Disconnect Text", 540, 1300, typeof(Text));
+        GameObject arcade = Node(sensor, "Arcade", 540, 1000);
+        for (int i = 1; i <= 6; i++)
+            Node(arcade, "arcade " + i, i * 150, 1000, typeof(Image));
+        Node(arcade, "Disconnect Text", 540, 900, typeof(Text));
+        Node(Node(sensor, "Sensor Overlay Image", 540, 700, typeof(Image)), "Sensor Result Text", 540, 700, typeof(Text));
+        Button(sensor, "Back Button", 540, 300);
+
+        GameObject product = Node(canvas, "ProductPanel", 540, 960);
+        Node(product, "Serial Text", 540, 1400, typeof(Text));
+        Node(product, "Message Text", 540, 1200, typeof(Text));
+        Button(product, "Register Button", 540, 900);
+        Button(product, "Setting Button", 300, 500);
+        Button(product, "Quit Button", 780, 500);
+
+        GameObject update = Node(canvas, "UpdateUIPanel", 540, 960);
+        Node(update, "Info Text", 540, 960, typeof(Text));
+        for (int i = 1; i <= 3; i++)
+            Node(update, "Circle" + i + " Image", 540, 1300, typeof(Image));
+
+        GameObject notice = Node(canvas, "NoticePanel", 540, 960, typeof(Image));
+        Node(notice, "Notice Text", 540, 1100, typeof(Text));
+        Button(notice, "OK Button", 540, 700);
+        Button(notice, "Yes Button", 300, 700);
+        Button(notice, "No Button", 780, 700);
+
+        GameObject package = Node(null, "UserPackageGame", 540, 960, typeof(Image));
+        Collider(package, 900, 160);
+        Node(package, "Thumbnail Image", 200, 960, typeof(Image));
+        Node(package, "Bookmark Image", 950, 960, typeof(Image));
+        Node(package, "New Game Image", 900, 1000, typeof(Image));
+        Node(package, "Action Image", 540, 960, typeof(Image));
+        Node(package, "Thumbnail Text", 540, 960, typeof(Text));
+        Resources.Register("Prefab/UserPackageGame", package);
+    }
+
+    /// <summary>The package list's layout group: items one under another, as the command post's first slots.</summary>
+    private class ListLayout : MonoBehaviour
+    {
+        private void Update()
+        {
+            for (int i = 0; i < transform.childCount; i++)
+                transform.GetChild(i).localPosition = new Vector3(0, 705 - i * 173, 1);
+        }
     }
 
     /// <summary>A child at a screen point (origin bottom left); world positions are screen points less the centre.</summary>
