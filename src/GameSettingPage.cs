@@ -55,12 +55,10 @@ public class GameSettingPage : Singleton<GameSettingPage>
     }
 
     /// <summary>
-    /// Shown again (back from the sensor check or a notice): the same values, and the setting
-    /// page's code cleared so it does not hand the last one again.
+    /// Shown again (back from the sensor check or a notice) with the values not yet saved.
     /// </summary>
     public void SetActive()
     {
-        Singleton<LauncherUISettingPage>.Instance.SetProc(0);
         ShowValues();
         SelectItem(m_nSelect);
     }
