@@ -10,7 +10,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Product registration: shows the machine's PCB serial and asks the licence server about it. Proc
-/// codes: 1 boot (the server accepted the registration), 2 quit, 3 settings. While the launcher runs
+/// codes: 1 boot (only when the server accepts), 2 quit, 3 settings. While the launcher runs
 /// LoopLoginCheck asks the server again and again; a refusal clears "checkPass", so only the base
 /// packages may run from then on.
 /// </summary>
@@ -233,10 +233,7 @@ public class LauncherUIProductPage : Singleton<LauncherUIProductPage>
         }
         else if ((string)answer["result"] == "success")
         {
-            // Only the licence server's own acceptance registers the machine.
-            SingletonA<ATSConfig>.Instance.m_json["checkFile"] = true;
-            SingletonA<ATSConfig>.Instance.m_json["checkPass"] = true;
-            SingletonA<ATSConfig>.Instance.Save();
+            // Only the licence server's acceptance boots on; this page writes no registration flag.
             m_nRet = 1;
         }
         else
