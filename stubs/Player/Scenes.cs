@@ -1,7 +1,10 @@
 // Stand-in for the engine's scenes (stubs/Player): builds each program's objects, as plainly as the
 // scripts' lookups by name allow, with a collider where a touch must hit and blank art.
 using System;
+using System.Linq;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -10,7 +13,7 @@ public static class Scenes
     /// <summary>A new start of a program ("game01" or "launcher"): the engine reset, the scene built, its main script added.</summary>
     public static GameObject Boot(string program, string dataPath = null)
     {
-        ResetSingletons();
+        ResetStatics();
         Engine.Reset(dataPath);
         // The scripts' Windows paths (C:\FentaDor\...) are plain file names here, kept in the data folder.
         System.IO.Directory.SetCurrentDirectory(Application.persistentDataPath);
@@ -200,21 +203,31 @@ public static class Scenes
         return go;
     }
 
-    /// <summary>Singletons keep their instance in statics; a new start in the same process begins without them.</summary>
-    private static void ResetSingletons()
+    private static List<(FieldInfo field, object value)> s_statics;
+
+    /// <summary>
+    /// A new start in the same process begins as a new process would: the scripts' statics (singleton
+    /// instances, counters, flags) get back the values they had before the first start.
+    /// </summary>
+    private static void ResetStatics()
     {
-        foreach (Type type in typeof(Game01MainScript).Assembly.GetTypes())
+        if (s_statics == null)
         {
-            for (Type t = type.BaseType; t != null; t = t.BaseType)
+            const BindingFlags statics = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly;
+            s_statics = new List<(FieldInfo, object)>();
+            foreach (Type type in typeof(Game01MainScript).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition))
             {
-                if (!t.IsGenericType || (t.GetGenericTypeDefinition() != typeof(Singleton<>) && t.GetGenericTypeDefinition() != typeof(SingletonA<>)))
-                    continue;
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public))
+                for (Type t = type; t != null; t = t.BaseType)
                 {
-                    if (f.Name == "_instance") f.SetValue(null, null);
-                    if (f.Name == "_bCreateSingleton") f.SetValue(null, false);
+                    if (t != type && !(t.IsGenericType && t.Assembly == type.Assembly))
+                        continue;
+                    RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (FieldInfo f in t.GetFields(statics).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                        s_statics.Add((f, f.GetValue(null)));
                 }
             }
         }
+        foreach ((FieldInfo field, object value) in s_statics)
+            field.SetValue(null, value);
     }
 }
