@@ -117,12 +117,14 @@ public class LauncherUIMasterCommand : Singleton<LauncherUIMasterCommand>
     }
 
     /// <summary>
-    /// The place to run the master or slave package of m_strKey; running it is another issue, so
-    /// nothing runs yet.
+    /// Runs the master or slave package of m_strKey, with the same checks as a run from the command
+    /// post.
     /// </summary>
     private void RunPackage(bool bIsMaster)
     {
-        Debug.Log(string.Format("{0} {1}: not run yet", m_strKey, bIsMaster ? "(MASTER)" : "(SLAVE)"));
+        PackageInformation package = Singleton<PackageManager>.Instance.GetPackage(m_strKey, bIsMaster ? 0 : 1) as PackageInformation;
+        if (package != null)
+            Singleton<PackageManager>.Instance.RunItem(package.name, package.package);
     }
 
     private void SelectButton(int nSelect)

@@ -16,8 +16,9 @@ namespace Tests
         public readonly string Data = Path.Combine(Path.GetTempPath(), "launcher-test-" + Guid.NewGuid().ToString("N"));
         private readonly HttpListener server;
 
-        /// <summary>registered: a registered machine's atsconfig.json (checkFile true) is written first.</summary>
-        public Launcher(bool registered, bool checkPass = false, bool online = true, int type = 0)
+        /// <summary>registered: a registered machine's atsconfig.json (checkFile true) is written first; prepare then
+        /// writes more into the data folder; content is the server stand-in's catalogue folder.</summary>
+        public Launcher(bool registered, bool checkPass = false, bool online = true, int type = 0, Action<string> prepare = null, string content = null)
         {
             Directory.CreateDirectory(Path.Combine(Data, "Config"));
             if (registered)
@@ -26,8 +27,9 @@ namespace Tests
             System.IO.File.WriteAllText(Path.Combine(Data, "Config", "config.json"), new JObject { ["type"] = type, ["SB"] = false, ["effectvolume"] = 80,
                 ["shotpointsize"] = 50, ["subtype"] = "B" }.ToString());
             Environment.SetEnvironmentVariable("UNITY_HOSTS", online ? "launcher-server.example=127.0.0.1,netcheck.example=127.0.0.1" : "");
+            prepare?.Invoke(Data);
             if (online)
-                server = LauncherServer.Start(38172, null);
+                server = LauncherServer.Start(38172, content);
             Scenes.Boot("launcher", Data);
         }
 
@@ -58,6 +60,8 @@ namespace Tests
             Key(KeyCode.Return);
             Assert.Equal(GAME_STATE.COMMANDPOST, eGAME_STATE);
         }
+
+        public void StopServer() => server.Stop();
 
         public void Dispose()
         {
