@@ -247,12 +247,9 @@ namespace UnityEngine
     {
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
-        public float volume { get; set; } = 1f;
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = clip != null;
             if (clip != null) Engine.Record("sound " + clip.name + (loop ? " (loop)" : ""));
         }
 
@@ -260,8 +257,6 @@ namespace UnityEngine
         {
             if (c != null) Engine.Record("sound " + c.name);
         }
-
-        public void Stop() => isPlaying = false;
     }
 
     public static class AudioListener

@@ -130,7 +130,6 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
     }
 
@@ -139,6 +138,5 @@ namespace UnityEngine
         private static readonly System.Random random = new System.Random();
 
         public static int Range(int min, int max) => random.Next(min, max);
-        public static float Range(float min, float max) => (float)(min + random.NextDouble() * (max - min));
     }
 }
