@@ -95,6 +95,7 @@ public static class Program
     /// <summary>Prints the objects shown and hidden, the texts changed and the engine's events since the last print.</summary>
     private class ScreenPrinter
     {
+        private readonly HashSet<int> started = new HashSet<int>();
         private readonly Dictionary<GameObject, (bool shown, string text, string path)> last = new Dictionary<GameObject, (bool, string, string)>();
 
         public void Print()
@@ -122,6 +123,28 @@ public static class Program
             {
                 foreach (string e in Engine.Events) Console.WriteLine("  " + e);
                 Engine.Events.Clear();
+            }
+            PrintStartedProcesses();
+        }
+
+        /// <summary>Processes this program started (read from /proc) that are still running.</summary>
+        private void PrintStartedProcesses()
+        {
+            if (!System.IO.Directory.Exists("/proc"))
+                return;
+            foreach (string dir in System.IO.Directory.GetDirectories("/proc"))
+            {
+                try
+                {
+                    string stat = System.IO.File.ReadAllText(dir + "/stat");
+                    string[] fields = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ');
+                    int pid = int.Parse(System.IO.Path.GetFileName(dir));
+                    if (int.Parse(fields[1]) == Environment.ProcessId && started.Add(pid))
+                        Console.WriteLine("  process " + System.IO.File.ReadAllText(dir + "/cmdline").Replace('\0', ' ').Trim());
+                }
+                catch (Exception e) when (e is FormatException || e is System.IO.IOException || e is UnauthorizedAccessException)
+                {
+                }
             }
         }
 
