@@ -14,18 +14,16 @@ using UnityEngine.UI;
 /// LoopLoginCheck asks the server again and again; a refusal clears "checkPass", so only the base
 /// packages may run from then on.
 /// </summary>
-public class LauncherUIProductPage : Singleton<LauncherUIProductPage>
+public class LauncherUIProductPage : LauncherUIButtonPage<LauncherUIProductPage>
 {
     // Panel
     private GameObject m_goProductPanel;
 
     private Text m_txtSerial;
     private Text m_txtMessage;
-    private GameObject[] m_goButtons; // 0 = Register, 1 = Setting, 2 = Quit
 
     // Value
     private int m_nRet;
-    private int m_nSelect;
     private bool m_bIsRequest;
 
     private Coroutine coLoginCheck;
@@ -47,7 +45,7 @@ public class LauncherUIProductPage : Singleton<LauncherUIProductPage>
         m_txtSerial = m_goProductPanel.transform.Find("Serial Text").GetComponent<Text>();
         m_txtMessage = m_goProductPanel.transform.Find("Message Text").GetComponent<Text>();
 
-        m_goButtons = new GameObject[3];
+        m_goButtons = new GameObject[3]; // 0 = Register, 1 = Setting, 2 = Quit
         m_goButtons[0] = m_goProductPanel.transform.Find("Register Button").gameObject;
         m_goButtons[1] = m_goProductPanel.transform.Find("Setting Button").gameObject;
         m_goButtons[2] = m_goProductPanel.transform.Find("Quit Button").gameObject;
@@ -87,48 +85,6 @@ public class LauncherUIProductPage : Singleton<LauncherUIProductPage>
         coLoginCheck = StartCoroutine(CoLoopLoginCheck());
     }
 
-    public bool UIOnClick(float x, float y)
-    {
-        if (!m_goProductPanel.activeInHierarchy)
-            return false;
-
-        GameObject hit = MHGameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
-
-        SingletonA<InputDisplay>.Instance.Display(x, y);
-
-        int nIndex = Array.IndexOf(m_goButtons, hit);
-        if (nIndex < 0)
-        {
-            SingletonA<AudioPlayer>.Instance.Play("MissA", "MissA1");
-            return false;
-        }
-
-        SelectButton(nIndex);
-        ButtonAction(nIndex);
-        return true;
-    }
-
-    public void OnKeypadBegan(string keys)
-    {
-        if (!m_goProductPanel.activeInHierarchy)
-            return;
-
-        if (keys.CompareTo("U") == 0 || keys.CompareTo("L") == 0)
-        {
-            SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
-            SelectButton((m_nSelect + m_goButtons.Length - 1) % m_goButtons.Length);
-        }
-        else if (keys.CompareTo("D") == 0 || keys.CompareTo("R") == 0)
-        {
-            SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
-            SelectButton((m_nSelect + 1) % m_goButtons.Length);
-        }
-        else if (keys.CompareTo("S") == 0)
-        {
-            ButtonAction(m_nSelect);
-        }
-    }
-
     public int Proc()
     {
         return m_nRet;
@@ -140,7 +96,9 @@ public class LauncherUIProductPage : Singleton<LauncherUIProductPage>
         m_goProductPanel.SetActive(false);
     }
 
-    private void ButtonAction(int nIndex)
+    protected override GameObject Panel => m_goProductPanel;
+
+    protected override void ButtonAction(int nIndex)
     {
         SingletonA<AudioPlayer>.Instance.Play("Etc", "Button");
 
@@ -150,13 +108,6 @@ public class LauncherUIProductPage : Singleton<LauncherUIProductPage>
             m_nRet = 3;
         else if (nIndex == 2)
             m_nRet = 2;
-    }
-
-    private void SelectButton(int nSelect)
-    {
-        m_nSelect = nSelect;
-        for (int i = 0; i < m_goButtons.Length; i++)
-            m_goButtons[i].transform.Find("Select Image").gameObject.SetActive(i == nSelect);
     }
 
     /// <summary>
