@@ -13,6 +13,8 @@ namespace Tests
 
         public static void Boot(string program, Action<string> prepare = null)
         {
+            if (DataPath != null)
+                Directory.Delete(DataPath, true);
             DataPath = Path.Combine(Path.GetTempPath(), "cabinet-test-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(DataPath, "Config"));
             prepare?.Invoke(DataPath);

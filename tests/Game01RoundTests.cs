@@ -31,6 +31,22 @@ namespace Tests
         }
 
         [Fact]
+        public void WhenOnlyHitsCountMissesDoNotEndTheRound()
+        {
+            Cabinet.Boot("game01", data => File.WriteAllText(Path.Combine(data, "Config", "setting_game1.json"),
+                "{\"nLimitTime\":60,\"nLimitBulletCount\":[2],\"bIsHitEffect\":false,\"bIsSoonBullet\":[false],\"fSoonBulletTime\":1,\"bIsToBulletUsed\":[false],\"nPanelty\":0}"));
+            Cabinet.Do("key Return");
+
+            Cabinet.Do("shot 100 1700");
+            Cabinet.Do("shot 540 1100");
+            Cabinet.Do("shot 100 1700");
+            Assert.False(Cabinet.Shown("NotifyPanel"));
+            Cabinet.Do("shot 560 1100");
+
+            Assert.True(Cabinet.Shown("NotifyPanel/GoodShoot"));
+        }
+
+        [Fact]
         public void NoShotsForTheLimitTimeEndTheRoundWithTimeOutAtTheFullLimit()
         {
             Cabinet.Boot("game01");
