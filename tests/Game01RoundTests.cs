@@ -10,7 +10,6 @@ namespace Tests
     {
         private static void PlayTenShots()
         {
-            Cabinet.Do("key Return");
             for (int i = 0; i < 10; i++) Cabinet.Do($"shot {400 + i * 20} 1100");
         }
 
@@ -18,6 +17,7 @@ namespace Tests
         public void TenCountedShotsEndTheRoundWithGoodShootThenTheResultPage()
         {
             Cabinet.Boot("game01");
+            Cabinet.Do("key Return");
             PlayTenShots();
 
             Assert.True(Cabinet.Shown("NotifyPanel/GoodShoot"));
@@ -64,6 +64,7 @@ namespace Tests
         public void ResultAgreeStartsAnotherRoundFromThreeButtonsAndHomeQuits()
         {
             Cabinet.Boot("game01");
+            Cabinet.Do("key Return");
             PlayTenShots();
             Cabinet.Do("wait 2");
 
@@ -72,16 +73,11 @@ namespace Tests
             Cabinet.Do("key Return");
             Assert.True(Cabinet.Shown("PlayerUI/ShootPanel"));
 
-            PlayTenShotsAgain();
+            PlayTenShots();
+            Cabinet.Do("wait 2");
             Cabinet.Do("key RightArrow");
             Cabinet.Do("key Return");
             Assert.True(UnityEngine.Engine.HasQuit);
-        }
-
-        private static void PlayTenShotsAgain()
-        {
-            for (int i = 0; i < 10; i++) Cabinet.Do($"shot {400 + i * 20} 1100");
-            Cabinet.Do("wait 2");
         }
 
         [Fact]

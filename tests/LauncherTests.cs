@@ -41,17 +41,9 @@ namespace Tests
 
         public static void Wait(float seconds) => Engine.Run(seconds);
 
-        public static void Touch(float x, float y)
-        {
-            Input.Click(x, y);
-            Engine.Run(0.2f);
-        }
+        public static void Touch(float x, float y) => Cabinet.Do($"touch {x} {y}");
 
-        public static void Key(params KeyCode[] keys)
-        {
-            Input.Press(keys);
-            Engine.Run(0.2f);
-        }
+        public static void Key(params KeyCode[] keys) => Cabinet.Do("key " + string.Join("+", keys));
 
         /// <summary>Boot, warning pages, Agree: the command post.</summary>
         public void ToCommandPost()
