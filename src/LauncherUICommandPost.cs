@@ -332,6 +332,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
                 // Tab objects must be named "<word> <index>" with the index second; int.Parse
                 // throws on any other form.
                 nSelectTabIndex = int.Parse(cSel[1]);
+                nSelectIndex = 1;
                 nSelectItemIndex = 0;
                 nLastTopIndex = 0;
                 nLastBottomIndex = 8;
@@ -416,7 +417,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
             {
                 m_nRet = 1;
             }
-            else if (nSelectIndex == 1)
+            else if (nSelectIndex == 1 && nSelectItemIndex >= 0 && nSelectItemIndex < packages.Count)
             {
                 if (prefabPackageItems[nSelectItemIndex] != null)
                     prefabPackageItems[nSelectItemIndex].RunItem();
@@ -432,14 +433,14 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
                 SelectSetting(false);
                 SelectTabAction(nSelectTabIndex, true);
                 // Setting is treated as sitting above item 0, so pressing Up from Setting wraps to
-                // the last package. NextItem alone scrolls only one step, so the extra offset
-                // moves the root toward the end of the list.
+                // the last package. NextItem alone scrolls only one step, so the root is then set
+                // to the window's top row.
                 nSelectItemIndex--;
                 if (nSelectItemIndex < 0)
                 {
                     nSelectItemIndex = packages.Count - 1;
                     NextItem(false);
-                    m_goPackageRoot.transform.localPosition += (vector3Move * nSelectItemIndex);
+                    m_goPackageRoot.transform.localPosition = vector3Move * nLastTopIndex;
                 }
                 else
                 {
@@ -495,13 +496,16 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
                 nSelectItemIndex++;
                 if (nSelectItemIndex > packages.Count - 1)
                 {
-                    // Moving past the last item returns focus to Setting.
+                    // Moving past the last item returns focus to Setting, with the list back at
+                    // the top.
                     nSelectIndex = 0;
                     nSelectItemIndex = packages.Count - 1;
                     SelectSetting(true);
                     SelectTabAction(nSelectTabIndex, false);
                     UnSelectItem();
                     m_goPackageRoot.transform.localPosition = Vector3.zero;
+                    nLastTopIndex = 0;
+                    nLastBottomIndex = 8;
                 }
                 else
                 { 
@@ -512,8 +516,9 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
         }
         else if (keys.CompareTo("M") == 0)
         {
-            // Bookmarking needs a package in focus, so it does nothing while Setting is selected.
-            if (nSelectIndex == 0)
+            // Bookmarking needs a package in focus, so it does nothing while Setting is selected
+            // or the list is empty.
+            if (nSelectIndex == 0 || nSelectItemIndex < 0 || nSelectItemIndex >= packages.Count)
                 return;
             SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
             BookMarkCheck();

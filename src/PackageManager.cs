@@ -251,6 +251,7 @@ public class PackageManager : Singleton<PackageManager>
                 if(remove)
                 {
                     checkPackages.RemoveAt(i);
+                    i--;
                 }
             }
         }
@@ -720,14 +721,14 @@ public class PackageManager : Singleton<PackageManager>
                     {
                         JObject item = userData[i] as JObject;
                         string name = ((string)item["name"]);
-                        int vaule = int.Parse(((string)item["ver"]).Replace(".", ""));
+                        Version vaule = new Version((string)item["ver"]);
 
                         bool add = false;
                         for (int k = 0; k < baseData.Count; k++)
                         {
                             JObject item2 = baseData[k] as JObject;
                             string name2 = ((string)item2["name"]);
-                            int vaule2 = int.Parse(((string)item2["ver"]).Replace(".", ""));
+                            Version vaule2 = new Version((string)item2["ver"]);
 
                             if (name2.Equals(name))
                             {
@@ -864,14 +865,14 @@ public class PackageManager : Singleton<PackageManager>
                     {
                         JObject item = userData[i] as JObject;
                         string name = ((string)item["name"]);
-                        int vaule = int.Parse(((string)item["ver"]).Replace(".", ""));
+                        Version vaule = new Version((string)item["ver"]);
 
                         bool add = false;
                         for (int k = 0; k < baseData.Count; k++)
                         {
                             JObject item2 = baseData[k] as JObject;
                             string name2 = ((string)item2["name"]);
-                            int vaule2 = int.Parse(((string)item2["ver"]).Replace(".", ""));
+                            Version vaule2 = new Version((string)item2["ver"]);
 
                             if (name2.Equals(name))
                             {
@@ -989,7 +990,15 @@ public class PackageManager : Singleton<PackageManager>
 
     private IEnumerator LoadThisPackageList(JObject js)
     {
-        JArray jarray = js["package"] as JArray;
+        JArray jarray = js?["package"] as JArray;
+        // An answer that is no package list is handled as the network error it stands for.
+        if (jarray == null)
+        {
+            LoadThisPackageList();
+            Singleton<LauncherUINoticePage>.Instance.SetLastState(LauncherMainScript.eGAME_STATE);
+            Singleton<LauncherUINoticePage>.Instance.NetworkError();
+            yield break;
+        }
 
         MHFileManager.CreateDirectory("temp");
 
@@ -1145,20 +1154,20 @@ public class PackageManager : Singleton<PackageManager>
                 {
                     bool brNewItem = true;
                     string name = jarray[i]["name"].ToString();
-                    int currentVer = int.Parse(jarray[i]["ver"].ToString().Replace(".", ""));
+                    Version currentVer = new Version(jarray[i]["ver"].ToString());
                     for (int j = 0; j < jArrayList.Count; j++)
                     {
                         string name2 = jArrayList[j]["name"].ToString();
                         string package = jArrayList[j]["package"].ToString();
-                        int oldVer;
+                        Version oldVer;
                         try
                         {
-                            oldVer = int.Parse(jArrayList[j]["ver"].ToString().Replace(" ", "").Replace(".", ""));
+                            oldVer = new Version(jArrayList[j]["ver"].ToString().Replace(" ", ""));
                         }
                         catch (Exception e)
                         {
                             Debug.Log(e);
-                            oldVer = 100;
+                            oldVer = new Version(1, 0, 0);
                         }
 
                         string packageName = package.Substring(package.LastIndexOf('\\') + 1);
@@ -1845,8 +1854,8 @@ public class PackageManager : Singleton<PackageManager>
             {
                 JObject catchData = JObject.Parse(uwr.downloadHandler.text);
                 // check version check
-                int remoteVer = int.Parse(((string)catchData["ver"]).Replace(".", ""));
-                int currentVer = int.Parse(Application.version.Replace(".", ""));
+                Version remoteVer = new Version((string)catchData["ver"]);
+                Version currentVer = new Version(Application.version);
 
                 if (remoteVer > currentVer)
                 {
@@ -1944,7 +1953,7 @@ public class PackageManager : Singleton<PackageManager>
 
         MHFileManager.CreateDirectory("Icon");
 
-        string[] fileList = Directory.GetFiles(sourcepath);
+        string[] fileList = Directory.Exists(sourcepath) ? Directory.GetFiles(sourcepath) : new string[0];
         for (int i = 0; i < fileList.Length; i++)
         {
             string msg = fileList[i];
@@ -2024,7 +2033,14 @@ public class PackageManager : Singleton<PackageManager>
     {
         var sourcepath = @"C:\Fentador\Fentador\OldVersion\Games";
         var targetpath = @"C:\Fentador\Fentador\Games";
-        DirectoryCopy(sourcepath, targetpath, true);
+        try
+        {
+            DirectoryCopy(sourcepath, targetpath, true);
+        }
+        catch (Exception e)
+        {
+            Debug.LogError(e);
+        }
 
         bIsCopy = false;
     }
@@ -2077,7 +2093,7 @@ public class PackageManager : Singleton<PackageManager>
         _bIsFactoryReset = true;
 
         CheckListReplace();
-        new WaitForSeconds(2.0f);
+        yield return new WaitForSeconds(2.0f);
         Singleton<LauncherUIUpdatePage>.Instance.StartShow();
         Singleton<LauncherUIUpdatePage>.Instance.SetFactoryResetText();
         yield return null;

@@ -79,6 +79,7 @@ public class PrefabPackageItem : MonoBehaviour
 
         Rect rect = new Rect(0, 0, texture.width, texture.height);
 
+        Destroy(sprite);
         sprite = Sprite.Create(texture, rect, new Vector2(0.5f, 0.5f));
         Thumbnail.sprite = sprite;
 
@@ -206,6 +207,7 @@ public class PrefabPackageItem : MonoBehaviour
         BookMarkIcon = null;
         NewIcon = null;
 
+        Destroy(sprite);
         sprite = null;
 
         type = 0;

@@ -61,6 +61,7 @@ public class UdpSocket : Singleton<UdpSocket>
             ThisGetIP();
             _boradRemoteEP = new IPEndPoint(IPAddress.Parse(_sBroadIP), _nPort);
             udpClient = new UdpClient(_nPort);
+            udpClient.EnableBroadcast = true;
             LoopSendIP = SendLoopThisIP();
             StartCoroutine(LoopSendIP);
         }

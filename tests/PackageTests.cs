@@ -3,7 +3,10 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -84,6 +87,26 @@ namespace Tests
 
         private static byte[] Png(int w, int h) => new byte[] { 137, 80, 78, 71, 13, 10, 26, 10, 0, 0, 0, 13, 73, 72, 68, 82, 0, 0, 0, (byte)w, 0, 0, 0, (byte)h, 8, 2, 0, 0, 0 };
 
+        /// <summary>A server on the stand-in's port whose launcher check answers and whose other answers are a busy page, not JSON.</summary>
+        private static HttpListener BusyServer()
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:38172/");
+            listener.Start();
+            Task.Run(async () =>
+            {
+                while (listener.IsListening)
+                {
+                    HttpListenerContext ctx = await listener.GetContextAsync();
+                    bool launcher = ctx.Request.Url.AbsolutePath.EndsWith("SMT.LauncherCheck.php");
+                    byte[] body = Encoding.UTF8.GetBytes(launcher ? "{\"ver\":\"0.0.0\",\"uri\":\"\"}" : "<html>busy</html>");
+                    ctx.Response.OutputStream.Write(body);
+                    ctx.Response.Close();
+                }
+            });
+            return listener;
+        }
+
         private static readonly string[] Twelve = { "Alpha", "Bravo", "Charlie", "Delta", "Echo", "Foxtrot", "Golf", "Hotel", "India", "Juliet", "Kilo", "Lima" };
 
         [Fact]
@@ -101,6 +124,13 @@ namespace Tests
             Assert.Equal(165, root.localPosition.y);
             Launcher.Key(KeyCode.UpArrow);
             Assert.Equal("India", Selected());
+            for (int i = 0; i < 4; i++)
+                Launcher.Key(KeyCode.DownArrow); // past Lima to Setting
+            Launcher.Key(KeyCode.DownArrow);
+            Assert.Equal(("Alpha", 0f), (Selected(), root.localPosition.y));
+            Launcher.Key(KeyCode.UpArrow);
+            Launcher.Key(KeyCode.UpArrow); // from Setting to the last
+            Assert.Equal(("Lima", 495f), (Selected(), root.localPosition.y));
 
             Tab(KeyCode.RightArrow); // Favorites
             Assert.True(Launcher.Shown("CommandPostUIPanel/Tab Background Image/Favorites Tab Image/On"));
@@ -118,6 +148,21 @@ namespace Tests
         }
 
         [Fact]
+        public void L5_EmptyListTakesNoRunOrBookmark()
+        {
+            using var l = new Launcher(registered: true, prepare: Packages(new string[0], new string[0], new string[0]));
+            l.ToCommandPost();
+            Launcher.Key(KeyCode.Return);
+            Launcher.Key(KeyCode.UpArrow);
+            Launcher.Key(KeyCode.UpArrow); // from Setting into the list
+            Launcher.Key(KeyCode.Return);
+            Launcher.Key(KeyCode.LeftControl);
+
+            Assert.DoesNotContain(Cabinet.TakeEvents(), e => e.StartsWith("exception"));
+            Assert.Equal(GAME_STATE.COMMANDPOST, eGAME_STATE);
+        }
+
+        [Fact]
         public void L6_BookmarkTogglesAndStaysAfterRestart()
         {
             string[] names = { "Alpha", "Bravo", "Charlie" };
@@ -130,7 +175,9 @@ namespace Tests
 
             Scenes.Boot("launcher", l.Data);
             l.ToCommandPost();
-            Tab(KeyCode.RightArrow); // Favorites
+            Launcher.Key(KeyCode.UpArrow); // Setting
+            Launcher.Touch(590, 1820); // Favorites tab: the list takes the focus
+            Launcher.Wait(0.3f);
             Assert.Equal("Bravo", Items()[0].strName);
             Assert.True(Items()[0].bookmark);
             Launcher.Key(KeyCode.LeftControl);
@@ -229,6 +276,15 @@ namespace Tests
             Launcher.Touch(540, SettingRow(8));
             Launcher.Wait(1f);
             Assert.Equal("NETWORK ERROR.\nPLEASE CHECK THE NETWORK CONNECTION.", Launcher.Text("NoticePanel/Notice Text"));
+
+            Launcher.Key(KeyCode.Return); // OK
+            using (HttpListener busy = BusyServer())
+            {
+                Launcher.Touch(540, SettingRow(8));
+                Launcher.Wait(1f);
+            }
+            Assert.True(Launcher.Shown("NoticePanel"));
+            Assert.Equal("NETWORK ERROR.\nPLEASE CHECK THE NETWORK CONNECTION.", Launcher.Text("NoticePanel/Notice Text"));
             Directory.Delete(content, true);
         }
 
@@ -247,14 +303,18 @@ namespace Tests
             Assert.Equal(new[] { "Alpha" }, Items().Select(p => p.strName));
         }
 
-        [Fact]
-        public void L13_FactoryResetShowsItsTextsAndResetsTheListsToTheBasePackages()
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void L13_FactoryResetShowsItsTextsAndResetsTheListsToTheBasePackages(bool oldVersions)
         {
             using var l = new Launcher(registered: true, prepare: d =>
             {
                 Packages(new[] { "Alpha" }, new[] { "Alpha", "Bravo" }, new[] { "Alpha", "Bravo" })(d);
-                // What RemoveAllPackage copies back: the old icons (a nested folder) and games (one folder of that name).
                 Directory.CreateDirectory(Path.Combine(d, "C:/Fentador/Fentador/Launcher/Icon"));
+                if (!oldVersions)
+                    return;
+                // What RemoveAllPackage copies back: the old icons (a nested folder) and games (one folder of that name).
                 Directory.CreateDirectory(Path.Combine(d, "C:/Fentador/Fentador/OldVersion/Icon"));
                 File.WriteAllBytes(Path.Combine(d, "C:/Fentador/Fentador/OldVersion/Icon/Alpha.png"), Png(2, 2));
                 Directory.CreateDirectory(Path.Combine(d, @"C:\Fentador\Fentador\OldVersion\Games", "Alpha"));
@@ -264,11 +324,11 @@ namespace Tests
             Launcher.Key(KeyCode.Return); // settings
 
             Input.Click(540, SettingRow(9)); // Factory Reset
-            Assert.Equal(new[] { "FACTORY RESET PROGRESSING.", "INSTALL BASIC CONTENT.\nDO NOT TURN OFF THE POWER.", "FACTORY RESET COMPLETE." }, UpdateTexts(3f));
+            Assert.Equal(new[] { "FACTORY RESET PROGRESSING.", "INSTALL BASIC CONTENT.\nDO NOT TURN OFF THE POWER.", "FACTORY RESET COMPLETE." }, UpdateTexts(5f));
             Assert.Equal("FACTORY RESET COMPLETE.", Launcher.Text("NoticePanel/Notice Text"));
             Assert.Equal(new[] { "Alpha" }, l.File("atsconfig")["checkpackage"].Select(p => (string)p["name"]));
-            Assert.True(File.Exists(Path.Combine(l.Data, "C:/Fentador/Fentador/Launcher/Icon/Alpha.png")));
-            Assert.True(Directory.Exists(Path.Combine(l.Data, @"C:\Fentador\Fentador\Games", "Alpha")));
+            Assert.Equal(oldVersions, File.Exists(Path.Combine(l.Data, "C:/Fentador/Fentador/Launcher/Icon/Alpha.png")));
+            Assert.Equal(oldVersions, Directory.Exists(Path.Combine(l.Data, @"C:\Fentador\Fentador\Games", "Alpha")));
         }
     }
 }

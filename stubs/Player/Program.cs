@@ -92,17 +92,17 @@ public static class Program
         Engine.Run(SettleSeconds);
     }
 
-    /// <summary>Prints the objects shown and hidden, the texts changed and the engine's events since the last print.</summary>
+    /// <summary>Prints the objects shown, hidden and moved, the texts changed and the engine's events since the last print.</summary>
     private class ScreenPrinter
     {
         private readonly HashSet<int> started = new HashSet<int>();
-        private readonly Dictionary<GameObject, (bool shown, string text, string path)> last = new Dictionary<GameObject, (bool, string, string)>();
+        private readonly Dictionary<GameObject, (bool shown, string text, string path, Vector3 at)> last = new Dictionary<GameObject, (bool, string, string, Vector3)>();
 
         public void Print()
         {
-            var now = new Dictionary<GameObject, (bool shown, string text, string path)>();
+            var now = new Dictionary<GameObject, (bool shown, string text, string path, Vector3 at)>();
             foreach (GameObject go in Engine.AllObjects().Where(g => g.transform.parent != null && g.transform.root.name == "Canvas"))
-                now[go] = (go.activeInHierarchy, go.GetComponent<Text>()?.text, Path(go));
+                now[go] = (go.activeInHierarchy, go.GetComponent<Text>()?.text, Path(go), go.transform.localPosition);
             List<string> gone = last.Where(e => e.Key == null && e.Value.shown).Select(e => e.Value.path).ToList();
             foreach (string path in gone.Where(p => !gone.Any(g => p.StartsWith(g + "/"))))
                 Console.WriteLine("  gone " + path);
@@ -116,6 +116,8 @@ public static class Program
                     Console.WriteLine("  " + (state.shown ? "show " : "hide ") + state.path);
                 if (state.shown && !string.IsNullOrEmpty(state.text) && (state.text != before.text || !before.shown))
                     Console.WriteLine("  text " + state.path + ": " + state.text.Replace("\n", "\\n"));
+                if (seen && state.shown && before.shown && (state.at.x, state.at.y) != (before.at.x, before.at.y))
+                    Console.WriteLine($"  moved {state.path} to {state.at.x:0.#},{state.at.y:0.#}");
             }
             last.Clear();
             foreach (var (go, state) in now) last[go] = state;

@@ -115,7 +115,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Log lines go to standard error when UNITY_LOG is set.</summary>
+    /// <summary>Log lines go to standard error when UNITY_LOG is set; an exception also shows as an event, as in the engine's console.</summary>
     public static class Debug
     {
         private static readonly bool show = Environment.GetEnvironmentVariable("UNITY_LOG") != null;
@@ -127,7 +127,11 @@ namespace UnityEngine
 
         public static void LogError(object message) => Log(message);
         public static void LogWarning(object message) => Log(message);
-        public static void LogException(Exception e) => Console.Error.WriteLine(e);
+        public static void LogException(Exception e)
+        {
+            Console.Error.WriteLine(e);
+            Engine.Record("exception " + e.GetType().Name);
+        }
     }
 
     public static class Cursor
