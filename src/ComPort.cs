@@ -12,8 +12,7 @@ public class ComPort : MonoBehaviour
 	private SerialPort mySerialPort;
 
 	/// <summary>
-	/// Indexed by the byte just read. Type 1 reads recvBuf[readCnt], 0..255; the others read
-	/// readCnt-1, so a zero byte throws and ends the read loop.
+	/// Indexed by the byte just read, 0..255.
 	/// </summary>
 	private byte[] recvBuf = new byte[1024];
 
@@ -219,7 +218,9 @@ public class ComPort : MonoBehaviour
 					stringBuilder.Append(value5);
 					string value6 = stringBuilder.ToString();
 					stringBuilder.Clear();
-					// Byte 96 at index 2 matches the probe command that WriteCom sends for type 1.
+					// Byte 96 at index 2 matches the probe command that WriteCom sends for type 1. Any
+					// whole frame counts as proof that the link is alive.
+					_bIsCheck = true;
 					if (char.ConvertToUtf32(value6, 2) == 96)
 					{
 						_bIsDevice = true;
@@ -298,7 +299,7 @@ public class ComPort : MonoBehaviour
 							else
 							{
 								readCnt = mySerialPort.ReadByte();
-								recvByte = recvBuf[readCnt - 1];
+								recvByte = recvBuf[readCnt];
 								CheckMessage(readCnt);
 							}
 						}

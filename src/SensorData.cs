@@ -31,14 +31,14 @@ public class SensorData : Singleton<SensorData>
 	}
 
 	/// <summary>
-	/// Parse runs outside the try, so malformed JSON throws to the caller. Error, HC, KEY and RESET
-	/// packets are ignored. A missing or bad T falls back to 30.
+	/// A malformed line is dropped. Error, HC, KEY and RESET packets are ignored. A missing or bad
+	/// T falls back to 30.
 	/// </summary>
 	public void SerialPacket(string a)
 	{
-		JObject jObject = JObject.Parse(a);
 		try
 		{
+			JObject jObject = JObject.Parse(a);
 			if (jObject.ContainsKey("E1"))
 			{
 				int ec = int.Parse((jObject["E1"]).ToString());

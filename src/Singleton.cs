@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Looks for an existing instance once. If none is found, it creates one that survives scene loads.
+/// Looks for an existing instance, again once that one is destroyed. If none is found, it creates one
+/// that survives scene loads.
 /// If more than one exists, the first found is returned and no new one is made.
 /// </summary>
 public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
@@ -18,8 +19,12 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 		{
 			lock (_lock)
 			{
-				// _bCreateSingleton is static per T and never reset, so once the instance is
-				// destroyed, later calls return null.
+				// _bCreateSingleton stops a second search while one runs; once the instance found is
+				// destroyed (as a scene-placed one is on a scene change), the next call searches again.
+				if ((object)_instance != null && _instance == null)
+				{
+					_bCreateSingleton = false;
+				}
 				if (_instance == null && !_bCreateSingleton)
 				{
 					_bCreateSingleton = true;

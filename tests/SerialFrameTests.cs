@@ -65,10 +65,11 @@ namespace Tests
         }
 
         [Fact]
-        public void SensorFrameWithoutTemperatureIsSolvedAtThirtyDegrees()
+        public void PartialLineIsDroppedAndAFrameWithoutTemperatureIsSolvedAtThirtyDegrees()
         {
             Cabinet.Boot("game01");
             Cabinet.Do("key Return");
+            Cabinet.Do("sensor {\"C1\":1203,\"C2");
             int[] t = ShotSensor.ArrivalTimes(SingletonA<Warning>.Instance.m_json, 800, 1920 - 1200, 32, 0, 30);
 
             Cabinet.Do($"sensor {{\"C1\":{t[0]},\"C2\":{t[1]},\"C3\":{t[2]},\"C4\":{t[3]}}}");

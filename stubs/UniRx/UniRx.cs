@@ -39,7 +39,12 @@ namespace UniRx
 
     public static class Observable
     {
-        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext) => source.Subscribe(new Observer<T>(onNext));
+        /// <summary>A subscriber that throws is detached, as in the library.</summary>
+        public static IDisposable Subscribe<T>(this IObservable<T> source, Action<T> onNext)
+        {
+            var observer = new Observer<T>(onNext);
+            return observer.subscription = source.Subscribe(observer);
+        }
 
         /// <summary>Values reach the subscribers on the engine's next frame, on the engine's thread.</summary>
         public static IObservable<T> ObserveOnMainThread<T>(this IObservable<T> source)
@@ -65,13 +70,25 @@ namespace UniRx
     internal class Observer<T> : IObserver<T>
     {
         private readonly Action<T> onNext;
+        internal IDisposable subscription;
 
         public Observer(Action<T> onNext)
         {
             this.onNext = onNext;
         }
 
-        public void OnNext(T value) => onNext(value);
+        public void OnNext(T value)
+        {
+            try
+            {
+                onNext(value);
+            }
+            catch (Exception)
+            {
+                subscription?.Dispose();
+                throw;
+            }
+        }
 
         public void OnError(Exception error)
         {
