@@ -172,12 +172,13 @@ public class Game01UISettingPage : Singleton<Game01UISettingPage> {
     // 옵션변경
     private void OnValuesChange(bool isUP) {  
 
-        // int.Parse throws if the field text is not a whole number, for example after the operator
-        // types into it.
+        // A field that holds no whole number, for example after the operator clears it, starts
+        // from the saved value.
         int nData = 0;
         // 플레이타임 max 1000 <-> min 10
         if (nSelectIndex == 0) {
-            nData = int.Parse(inputFields[0].text);
+            if (!int.TryParse(inputFields[0].text, out nData))
+                nData = SingletonA<Setting>.Instance.GetValueInt("nLimitTime");
 
             if (isUP) {
                 nData += 5;
@@ -196,7 +197,8 @@ public class Game01UISettingPage : Singleton<Game01UISettingPage> {
         }
         // 총 게임횟수 max 9999 <-> min 1
         else if (nSelectIndex == 1) {
-            nData = int.Parse(inputFields[1].text);
+            if (!int.TryParse(inputFields[1].text, out nData))
+                nData = SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", 0);
             if (isUP) {
                 nData += 1;
                 if (nData > 9999) {
@@ -255,8 +257,14 @@ public class Game01UISettingPage : Singleton<Game01UISettingPage> {
 
     // 설정 값 저장
     private void OnSaveSetting() {
-        SingletonA<Setting>.Instance.SetObjectValue("nLimitTime", int.Parse(inputFields[0].text));
-        SingletonA<Setting>.Instance.SetArrayValue("nLimitBulletCount", 0,int.Parse(inputFields[1].text));
+        // A field that holds no whole number keeps the saved value.
+        int nLimitTime, nLimitBulletCount;
+        if (!int.TryParse(inputFields[0].text, out nLimitTime))
+            nLimitTime = SingletonA<Setting>.Instance.GetValueInt("nLimitTime");
+        if (!int.TryParse(inputFields[1].text, out nLimitBulletCount))
+            nLimitBulletCount = SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", 0);
+        SingletonA<Setting>.Instance.SetObjectValue("nLimitTime", nLimitTime);
+        SingletonA<Setting>.Instance.SetArrayValue("nLimitBulletCount", 0, nLimitBulletCount);
         SingletonA<Setting>.Instance.SetObjectValue("bIsHitEffect",toggle.isOn);
         SingletonA<Setting>.Instance.Save();
     }

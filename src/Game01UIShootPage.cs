@@ -99,9 +99,8 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
         Transform trsBulletList = m_goBulletList.transform;
         for (int i = trsBulletList.childCount - 1; i >= 0; i--)
         {
-            // The loop stops once one child or none is left, so the child at index 0 is never
-            // hidden.
-            if (trsBulletList.childCount - 1 > 0)
+            // The loop stops once no child is left.
+            if (trsBulletList.childCount - 1 >= 0)
             {
                 if (trsBulletList.GetChild(i).GetComponentInChildren<PrefabBulletAnim>())
                 {
@@ -131,16 +130,15 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
     /// <returns></returns>
     public IEnumerator DisableBulletByTime(float time, float fNowBulletNumber)
     {
+        // Converts the 1-based bullet number to a child index, so bullet 3 is child 2. The bullet
+        // is taken before the wait: a Clear, Back or round end during it leaves the other bullets
+        // alone, and a bullet destroyed meanwhile is skipped.
+        GameObject goBullet = m_goBulletList.transform.GetChild((int)fNowBulletNumber - 1).gameObject;
+
         yield return new WaitForSeconds(time);
 
-        // Clamps to the current count, because a clear during the wait can lower fBulletCount
-        // below the number captured.
-        if (fNowBulletNumber > Game01DataPlayer.fBulletCount)
-            fNowBulletNumber = Game01DataPlayer.fBulletCount;
-
-        // Converts the 1-based bullet number to a child index, so bullet 3 hides child 2.
-        if (m_goBulletList.transform.childCount > 0)
-            m_goBulletList.transform.GetChild((int)fNowBulletNumber - 1).gameObject.SetActive(false);
+        if (goBullet != null)
+            goBullet.SetActive(false);
 
         yield return null;
     }
@@ -737,15 +735,19 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
             MHGameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((temp[i].x - Screen.width / 2) * fMag, (temp[i].y - Screen.height / 2) * fMag));
             
             // Child i matches bullet i, because ClearDisaply removed the old bullets before this
-            // runs.
+            // runs. The counters follow the redrawn bullets, so the next shot is numbered after them.
+            Game01DataPlayer.fBulletCount++;
             Text text = m_goBulletList.transform.GetChild(i).transform.Find("Count Text").GetComponent<Text>();
             text.text = (i + 1).ToString();
 
             // 미스결과 메시지 표시
             if (temp[i].hit == false)
             {
+                Game01DataPlayer.fMissBullet++;
                 text.color = Game01DataUtil.HexToColor(Game01DataUtil.TextColor[7]);
             }
+            else
+                Game01DataPlayer.fHitBullet++;
         }
 
         m_nHistoryIndex++;
@@ -795,8 +797,8 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
                 // 기존 쐈던 방식으로 정리...
                 ClearDisaply();
 
-                // Redraws the chosen attempt; the counters stay zero because ClearDisaply ran
-                // first.
+                // Redraws the chosen attempt; ClearDisaply runs first, and the redraw counts its
+                // bullets again.
                 StartCoroutine(ShowHistoryData());
             }
             else

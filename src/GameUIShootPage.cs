@@ -254,7 +254,8 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         if (show)
         {
             MHGameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, v2RectPoint);
-            StartCoroutine(DisableBulletByTime(fHideBulletTime, Game01DataPlayer.fBulletCount));
+            if (bIsHideBullet)
+                StartCoroutine(DisableBulletByTime(fHideBulletTime, Game01DataPlayer.fBulletCount));
         }
 
         string sShootType = ""; // HitH, MissB
@@ -319,9 +320,9 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
     {
         curRound = 1;
 
-        // Runs stages back to back while lives remain. Round clears isRound when it ends, which
-        // lets this loop move on to the next stage.
-        while (intLife > 0)
+        // Runs stages back to back while lives remain and the game is not aborted. Round clears
+        // isRound when it ends, which lets this loop move on to the next stage.
+        while (intLife > 0 && !Game01DataPlayer.bIsFail)
         {
             // Stops any still-running stage so that two Round coroutines never drive the shared
             // counters at once.
@@ -362,8 +363,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         {
             curRoundTargetNumberIndex = roundInfoTargetNumber.Length - 1;
         }
-        // How many correct hits clear the stage. Only 3 commands are ever created, so a stage
-        // count of 4 cannot be reached by hits alone.
+        // How many correct hits clear the stage; as many commands are created.
         int roundCount = roundInfoTargetNumber[curRoundTargetNumberIndex];
 
         textStage.text = "STAGE " + curRound.ToString();
@@ -409,7 +409,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
         int _commandType = 0; //0: 뭐든 터치해라, 1: 찾는 거 찍어라
 
-        CreateCommand(3);
+        CreateCommand(roundCount);
         DisplayCommand(_commandType);
         ActiveAllUnactiveTarget();
         SetLimitTime(true, roundInfoLimitTime[limitTimeIndex]);
@@ -474,6 +474,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
             {
 
                 #region 클리어 처리
+                totalRoundHitBulletCount++;
                 CallHitSign(true, "HIT", lastBulletRectPosition);
                 HitCommandEffect(true);
                 ChangeTargetPlateColor(shootedTarget, COLOR_UNACTIVE);
@@ -497,6 +498,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
                 }
                 else
                 {
+                    totalRoundMissBulletCount++;
                     CallHitSign(true, "MISS", lastBulletRectPosition);
                     // Hitting a plate that is not commanded costs a life at once, while a shot
                     // into empty space only costs a chance. wrongTarget is what Shooting assigns
@@ -563,7 +565,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
                     }
                     #endregion
 
-                    CreateCommand(3);
+                    CreateCommand(roundInfoTargetNumber[curRoundTargetNumberIndex]);
                     DisplayCommand(_commandType);
                     // After a lost life, new commands are drawn and the required hit count is
                     // reset, so earlier hits in the stage no longer count.
@@ -702,9 +704,8 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
         for (int i = tfBulletList.childCount - 1; i >= 0; --i)
         {
-            // Stops as soon as the list is down to one child or fewer. That means a lone bullet
-            // marker is never hidden.
-            if (tfBulletList.childCount - 1 > 0)
+            // Stops as soon as no child is left.
+            if (tfBulletList.childCount - 1 >= 0)
             {
                 if (tfBulletList.GetChild(i).GetComponentInChildren<PrefabBulletAnim>())
                 {
@@ -832,7 +833,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
     void SwapTargets()
     {
-        if(listGoTargets.Count <=0)
+        if(listGoTargets == null || listGoTargets.Count <=0)
         {
             return;
         }

@@ -94,10 +94,30 @@ namespace Tests
 
             Cabinet.Do("touch 180 136");
             Assert.Equal(2, Cabinet.Get(Bullets).transform.childCount);
+            Cabinet.Do("shot 560 1100");
+            Assert.Equal(new[] { "1", "2", "3" }, Cabinet.Get(Bullets).transform.Cast<Transform>()
+                .Select(b => b.Find("Count Text").GetComponent<UnityEngine.UI.Text>().text));
 
             Cabinet.Do("touch 180 136");
             Assert.True(Cabinet.Shown("ShooterPanel/ThreeBtn"));
             Assert.False(Cabinet.Shown("PlayerUI/ShootPanel"));
+        }
+
+        [Fact]
+        public void TimedHideTakesOnlyItsOwnBulletAfterAClear()
+        {
+            Cabinet.Boot("game01", data => System.IO.File.WriteAllText(data + "/Config/setting_game1.json",
+                "{\"nLimitTime\":60,\"nLimitBulletCount\":[10],\"bIsHitEffect\":true,\"bIsSoonBullet\":[true],\"fSoonBulletTime\":1,\"bIsToBulletUsed\":[true],\"nPanelty\":0}"));
+            Cabinet.Do("key Return");
+            Cabinet.Do("shot 540 1100");
+            Cabinet.Do("touch 60 136");
+            Cabinet.Do("touch 300 136");
+            Cabinet.Do("shot 560 1100");
+
+            Cabinet.Do("wait 0.4");
+            Assert.True(Cabinet.Get(Bullets).transform.GetChild(0).gameObject.activeSelf);
+            Cabinet.Do("wait 0.5");
+            Assert.False(Cabinet.Get(Bullets).transform.GetChild(0).gameObject.activeSelf);
         }
 
         [Theory]
