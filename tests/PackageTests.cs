@@ -175,9 +175,7 @@ namespace Tests
 
             Scenes.Boot("launcher", l.Data);
             l.ToCommandPost();
-            Launcher.Key(KeyCode.UpArrow); // Setting
-            Launcher.Touch(590, 1820); // Favorites tab: the list takes the focus
-            Launcher.Wait(0.3f);
+            Tab(KeyCode.RightArrow); // Favorites
             Assert.Equal("Bravo", Items()[0].strName);
             Assert.True(Items()[0].bookmark);
             Launcher.Key(KeyCode.LeftControl);
