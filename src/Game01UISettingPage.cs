@@ -172,13 +172,10 @@ public class Game01UISettingPage : Singleton<Game01UISettingPage> {
     // 옵션변경
     private void OnValuesChange(bool isUP) {  
 
-        // A field that holds no whole number, for example after the operator clears it, starts
-        // from the saved value.
         int nData = 0;
         // 플레이타임 max 1000 <-> min 10
         if (nSelectIndex == 0) {
-            if (!int.TryParse(inputFields[0].text, out nData))
-                nData = SingletonA<Setting>.Instance.GetValueInt("nLimitTime");
+            nData = GetFieldValue(0);
 
             if (isUP) {
                 nData += 5;
@@ -197,8 +194,7 @@ public class Game01UISettingPage : Singleton<Game01UISettingPage> {
         }
         // 총 게임횟수 max 9999 <-> min 1
         else if (nSelectIndex == 1) {
-            if (!int.TryParse(inputFields[1].text, out nData))
-                nData = SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", 0);
+            nData = GetFieldValue(1);
             if (isUP) {
                 nData += 1;
                 if (nData > 9999) {
@@ -255,16 +251,21 @@ public class Game01UISettingPage : Singleton<Game01UISettingPage> {
         toggle.isOn = SingletonA<Setting>.Instance.GetValueBool("bIsHitEffect");
     }
 
+    // A field that holds no whole number, for example after the operator clears it, gives
+    // the saved value (0 = play time, 1 = shot count).
+    private int GetFieldValue(int nIndex) {
+        int nData;
+        if (int.TryParse(inputFields[nIndex].text, out nData))
+            return nData;
+        if (nIndex == 0)
+            return SingletonA<Setting>.Instance.GetValueInt("nLimitTime");
+        return SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", 0);
+    }
+
     // 설정 값 저장
     private void OnSaveSetting() {
-        // A field that holds no whole number keeps the saved value.
-        int nLimitTime, nLimitBulletCount;
-        if (!int.TryParse(inputFields[0].text, out nLimitTime))
-            nLimitTime = SingletonA<Setting>.Instance.GetValueInt("nLimitTime");
-        if (!int.TryParse(inputFields[1].text, out nLimitBulletCount))
-            nLimitBulletCount = SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", 0);
-        SingletonA<Setting>.Instance.SetObjectValue("nLimitTime", nLimitTime);
-        SingletonA<Setting>.Instance.SetArrayValue("nLimitBulletCount", 0, nLimitBulletCount);
+        SingletonA<Setting>.Instance.SetObjectValue("nLimitTime", GetFieldValue(0));
+        SingletonA<Setting>.Instance.SetArrayValue("nLimitBulletCount", 0, GetFieldValue(1));
         SingletonA<Setting>.Instance.SetObjectValue("bIsHitEffect",toggle.isOn);
         SingletonA<Setting>.Instance.Save();
     }
