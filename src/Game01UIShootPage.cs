@@ -99,8 +99,8 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
         Transform trsBulletList = m_goBulletList.transform;
         for (int i = trsBulletList.childCount - 1; i >= 0; i--)
         {
-            // The loop stops once no child is left.
-            if (trsBulletList.childCount - 1 >= 0)
+            // Every child, index 0 included, has its animation hidden.
+            if (trsBulletList.childCount > 0)
             {
                 if (trsBulletList.GetChild(i).GetComponentInChildren<PrefabBulletAnim>())
                 {

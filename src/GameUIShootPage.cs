@@ -704,8 +704,8 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
         for (int i = tfBulletList.childCount - 1; i >= 0; --i)
         {
-            // Stops as soon as no child is left.
-            if (tfBulletList.childCount - 1 >= 0)
+            // Every child, index 0 included, has its animation hidden.
+            if (tfBulletList.childCount > 0)
             {
                 if (tfBulletList.GetChild(i).GetComponentInChildren<PrefabBulletAnim>())
                 {
