@@ -26,7 +26,7 @@ public class ComPort : MonoBehaviour
 
 	private Task readTask;
 
-	private int readCnt;
+	private int readByte;
 
 	private byte recvByte;
 
@@ -159,7 +159,7 @@ public class ComPort : MonoBehaviour
 	/// <summary>
 	/// Runs on the read task, not the main thread, so results leave through Subjects observed on
 	/// the main thread. Framing is {..} for types 0 and 2, and STX (2)/ETX (3) for type 1. The byte
-	/// is appended from readCnt, which holds the same value as a. Any exception, such as a frame
+	/// is appended from readByte, which holds the same value as a. Any exception, such as a frame
 	/// too short to index, is swallowed and drops that frame.
 	/// </summary>
 	private void CheckMessage(int a)
@@ -171,14 +171,12 @@ public class ComPort : MonoBehaviour
 				if (a == 123)
 				{
 					_buffer_check = true;
-					string value = char.ConvertFromUtf32(readCnt);
-					stringBuilder.Append(value);
+					stringBuilder.Append(char.ConvertFromUtf32(readByte));
 				}
 				else if (a == 125)
 				{
 					_buffer_check = false;
-					string value2 = char.ConvertFromUtf32(readCnt);
-					stringBuilder.Append(value2);
+					stringBuilder.Append(char.ConvertFromUtf32(readByte));
 					string text = stringBuilder.ToString();
 					stringBuilder.Clear();
 					// Reply of the form {"DEV..} has 'D' at index 2 and marks the device found.
@@ -199,8 +197,7 @@ public class ComPort : MonoBehaviour
 				}
 				else if (_buffer_check)
 				{
-					string value3 = char.ConvertFromUtf32(readCnt);
-					stringBuilder.Append(value3);
+					stringBuilder.Append(char.ConvertFromUtf32(readByte));
 				}
 			}
 			else if (type == 1)
@@ -208,28 +205,25 @@ public class ComPort : MonoBehaviour
 				if (a == 2)
 				{
 					_buffer_check = true;
-					string value4 = char.ConvertFromUtf32(readCnt);
-					stringBuilder.Append(value4);
+					stringBuilder.Append(char.ConvertFromUtf32(readByte));
 				}
 				else if (a == 3)
 				{
 					_buffer_check = false;
-					string value5 = char.ConvertFromUtf32(readCnt);
-					stringBuilder.Append(value5);
-					string value6 = stringBuilder.ToString();
+					stringBuilder.Append(char.ConvertFromUtf32(readByte));
+					string frame = stringBuilder.ToString();
 					stringBuilder.Clear();
 					// Byte 96 at index 2 matches the probe command that WriteCom sends for type 1. Any
 					// whole frame counts as proof that the link is alive.
 					_bIsCheck = true;
-					if (char.ConvertToUtf32(value6, 2) == 96)
+					if (char.ConvertToUtf32(frame, 2) == 96)
 					{
 						_bIsDevice = true;
 					}
 				}
 				else if (_buffer_check)
 				{
-					string value7 = char.ConvertFromUtf32(readCnt);
-					stringBuilder.Append(value7);
+					stringBuilder.Append(char.ConvertFromUtf32(readByte));
 				}
 			}
 			else
@@ -241,17 +235,15 @@ public class ComPort : MonoBehaviour
 				if (a == 123)
 				{
 					_buffer_check = true;
-					string value8 = char.ConvertFromUtf32(readCnt);
-					stringBuilder.Append(value8);
+					stringBuilder.Append(char.ConvertFromUtf32(readByte));
 				}
 				else if (a == 125)
 				{
 					_buffer_check = false;
-					string value9 = char.ConvertFromUtf32(readCnt);
-					stringBuilder.Append(value9);
-					string value10 = stringBuilder.ToString();
+					stringBuilder.Append(char.ConvertFromUtf32(readByte));
+					string frame = stringBuilder.ToString();
 					stringBuilder.Clear();
-					if (value10[1].Equals('A'))
+					if (frame[1].Equals('A'))
 					{
 						_bIsDevice = true;
 						_bIsCheck = true;
@@ -259,13 +251,12 @@ public class ComPort : MonoBehaviour
 					}
 					else
 					{
-						SwitchData.GetData.OnNext(value10);
+						SwitchData.GetData.OnNext(frame);
 					}
 				}
 				else if (_buffer_check)
 				{
-					string value11 = char.ConvertFromUtf32(readCnt);
-					stringBuilder.Append(value11);
+					stringBuilder.Append(char.ConvertFromUtf32(readByte));
 				}
 			}
 		}
@@ -292,15 +283,15 @@ public class ComPort : MonoBehaviour
 						{
 							if (type == 1)
 							{
-								readCnt = mySerialPort.ReadByte();
-								recvByte = recvBuf[readCnt];
-								CheckMessage(readCnt);
+								readByte = mySerialPort.ReadByte();
+								recvByte = recvBuf[readByte];
+								CheckMessage(readByte);
 							}
 							else
 							{
-								readCnt = mySerialPort.ReadByte();
-								recvByte = recvBuf[readCnt];
-								CheckMessage(readCnt);
+								readByte = mySerialPort.ReadByte();
+								recvByte = recvBuf[readByte];
+								CheckMessage(readByte);
 							}
 						}
 					}

@@ -56,12 +56,12 @@ namespace FentadorMath
             {
                 return;
             }
-            if (setting["margin"] is JArray array && array.Count > 0)
+            if (setting["margin"] is JArray marginArray && marginArray.Count > 0)
             {
-                margins = new Coords[array.Count];
-                for (int i = 0; i < array.Count; i++)
+                margins = new Coords[marginArray.Count];
+                for (int i = 0; i < marginArray.Count; i++)
                 {
-                    margins[i] = ReadCoords(array[i]);
+                    margins[i] = ReadCoords(marginArray[i]);
                 }
             }
             if (setting["offset"] is JObject offset)

@@ -112,9 +112,9 @@ public class Nativeuart : Singleton<Nativeuart>
 	/// </summary>
 	public void MsgDeviceConnect(string _sMsg)
 	{
-		bool flag = bool.Parse(_sMsg);
-		Debug.Log(string.Format("USB uart : {0}", flag));
-		if (flag)
+		bool bConnected = bool.Parse(_sMsg);
+		Debug.Log(string.Format("USB uart : {0}", bConnected));
+		if (bConnected)
 		{
 			if (IsInvoking("SendData"))
 			{

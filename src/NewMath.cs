@@ -21,9 +21,9 @@ public class NewMath : Singleton<NewMath>
 	/// Returns the converted point minus the offset, so the caller gets coordinates relative to the
 	/// offset. Argument order matters: the caller swaps the C1/C2 and C3/C4 pairs when Back is set.
 	/// </summary>
-	public double[] PositionXY(int a, int b, int c, int d, double temp, int inch, int subtype)
+	public double[] PositionXY(int c1, int c2, int c3, int c4, double temp, int inch, int subtype)
 	{
-		newMath.NewFiguresStart(a, b, c, d, temp, inch, subtype);
+		newMath.NewFiguresStart(c1, c2, c3, c4, temp, inch, subtype);
 		Coords convert_point = newMath.convert_point;
 		Coords convert_offset = newMath.convert_offset;
 		return new double[2]

@@ -41,7 +41,7 @@ public class SensorData : Singleton<SensorData>
 			JObject jObject = JObject.Parse(a);
 			if (jObject.ContainsKey("E1"))
 			{
-				int ec = int.Parse((jObject["E1"]).ToString());
+				int ec = int.Parse(jObject["E1"].ToString());
 				CallbackErrChecked(ec);
 			}
 			else if (!jObject.ContainsKey("ERR") && !jObject.ContainsKey("HC") && !jObject.ContainsKey("KEY") && !jObject.ContainsKey("RESET"))
@@ -51,37 +51,36 @@ public class SensorData : Singleton<SensorData>
 					Singleton<ConnectPanel>.Instance.IsHide = true;
 					return;
 				}
-				int int2 = int.Parse((jObject["C1"]).ToString());
-				int int3 = int.Parse((jObject["C2"]).ToString());
-				int int4 = int.Parse((jObject["C3"]).ToString());
-				int int5 = int.Parse((jObject["C4"]).ToString());
-				double num = 0.0;
+				int c1 = int.Parse(jObject["C1"].ToString());
+				int c2 = int.Parse(jObject["C2"].ToString());
+				int c3 = int.Parse(jObject["C3"].ToString());
+				int c4 = int.Parse(jObject["C4"].ToString());
+				double temperature = 0.0;
 				try
 				{
-					num = double.Parse((jObject["T"]).ToString());
+					temperature = double.Parse(jObject["T"].ToString());
 				}
 				catch
 				{
-					num = 30.0;
+					temperature = 30.0;
 				}
-				double[] array = null;
+				double[] position = null;
 				int type = Singleton<SettingPage>.Instance.Type;
-				string value = (Singleton<SettingPage>.Instance.jsonConfig["subtype"]).ToString();
-				// num2 is 1 only for subtype "A", otherwise 0.
-				int num2 = 0;
-				if (value.Equals("A"))
+				string subtype = Singleton<SettingPage>.Instance.jsonConfig["subtype"].ToString();
+				int subtypeA = 0;
+				if (subtype.Equals("A"))
 				{
-					num2 = 1;
+					subtypeA = 1;
 				}
 				if (Singleton<SettingPage>.Instance.Back)
 				{
-					array = Singleton<NewMath>.Instance.PositionXY(int4, int5, int2, int3, num, type, num2);
+					position = Singleton<NewMath>.Instance.PositionXY(c3, c4, c1, c2, temperature, type, subtypeA);
 				}
 				else
 				{
-					array = Singleton<NewMath>.Instance.PositionXY(int2, int3, int4, int5, num, type, num2);
+					position = Singleton<NewMath>.Instance.PositionXY(c1, c2, c3, c4, temperature, type, subtypeA);
 				}
-				OnTouchEnded((float)array[0], (float)array[1]);
+				OnTouchEnded((float)position[0], (float)position[1]);
 			}
 		}
 		catch (Exception)
@@ -93,9 +92,9 @@ public class SensorData : Singleton<SensorData>
 	/// Flips Y against a 1920-pixel height, so for example y=100 becomes 1820. Throws if no
 	/// callback has been registered.
 	/// </summary>
-	private void OnTouchEnded(float v1, float v2)
+	private void OnTouchEnded(float x, float y)
 	{
-		CallbackTouchEnded((float)v1, (float)((0f - v2) + 1920f), true);
+		CallbackTouchEnded(x, (0f - y) + 1920f, true);
 	}
 
 	public void OnCallbackTouchEnded(OnCallbackTouch onCallbackTouch)

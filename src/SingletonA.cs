@@ -32,13 +32,13 @@ public class SingletonA<T> where T : class
 			//	double check, in case other threads caused _instance to be initialized
 			if (_instance == null)
 			{
-				Type typeFromHandle = typeof(T);
-				if (typeFromHandle.GetConstructors().Length != 0)
+				Type type = typeof(T);
+				if (type.GetConstructors().Length != 0)
 				{
-					throw new InvalidOperationException(string.Format("{0} has at least one accesible ctor making it impossible to enforce singleton behaviour", typeFromHandle.Name));
+					throw new InvalidOperationException(string.Format("{0} has at least one accesible ctor making it impossible to enforce singleton behaviour", type.Name));
 				}
 
-				_instance = (T)Activator.CreateInstance(typeFromHandle, nonPublic: true);
+				_instance = (T)Activator.CreateInstance(type, nonPublic: true);
 			}
 		}
 	}

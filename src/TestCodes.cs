@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public class TestCodes : MonoBehaviour
 {
     private Image image;
-    private float max;
+    private float fill;
 
     // Start is called before the first frame update
     void Start()
@@ -17,15 +17,15 @@ public class TestCodes : MonoBehaviour
     void Update()
     {
         // Fills the image from 0 to just over 1 and then starts again, about once per second.
-        if (max > 1)
+        if (fill > 1)
         {
-            max = 0;
+            fill = 0;
         }
         else
         {
-            max += Time.deltaTime;
+            fill += Time.deltaTime;
         }
 
-        image.fillAmount = max;
+        image.fillAmount = fill;
     }
 }

@@ -140,9 +140,9 @@ public class UdpSocket : Singleton<UdpSocket>
         }
     }
 
-    private void Send(string a)
+    private void Send(string _sData)
     {
-        byte[] bytes = Encoding.UTF8.GetBytes(a);
+        byte[] bytes = Encoding.UTF8.GetBytes(_sData);
         udpClient.Send(bytes, bytes.Length, _boradRemoteEP);//boradcasting
     }
 
