@@ -98,10 +98,10 @@ public class PackageManager : Singleton<PackageManager>
         }
     }
 
-    private void SaveLocalWindowsList(string v)
+    private void SaveLocalWindowsList(string json)
     {
         string isPath = MHFileManager.PathForDocumentsFile("Output/" + "nameList" + ".bin");
-        Singleton<LibAES256>.Instance.Write(isPath, v);
+        Singleton<LibAES256>.Instance.Write(isPath, json);
     }
 
     private string GetLocalWindowsList()
@@ -263,19 +263,19 @@ public class PackageManager : Singleton<PackageManager>
         yield return null;
     }
 
-    private void PackageItemDestroy(PackageInformation obj)
+    private void PackageItemDestroy(PackageInformation packageInfo)
     {
-        if (obj.sprite != null)
+        if (packageInfo.sprite != null)
         {
-            Destroy(obj.sprite);
+            Destroy(packageInfo.sprite);
         }
-        obj.sprite = null;
+        packageInfo.sprite = null;
 
-        if (obj.texture != null)
+        if (packageInfo.texture != null)
         {
-            Destroy(obj.texture);
+            Destroy(packageInfo.texture);
         }
-        obj.texture = null;
+        packageInfo.texture = null;
     }
 
     private void LoadThisPackageList(bool isBoot = false)
@@ -415,7 +415,7 @@ public class PackageManager : Singleton<PackageManager>
 
             if (create)
             {
-                PackageInformation packageType = new PackageInformation
+                PackageInformation packageInfo = new PackageInformation
                 {
                     name = jArrayList[i]["name"].ToString(),
                     package = jArrayList[i]["package"].ToString(),
@@ -424,7 +424,7 @@ public class PackageManager : Singleton<PackageManager>
                     newGame = (bool)jArrayList[i]["new"]
                 };
 
-                listPackageInformation.Add(packageType);
+                listPackageInformation.Add(packageInfo);
             }
         }
 
@@ -634,10 +634,10 @@ public class PackageManager : Singleton<PackageManager>
                     for (int j = 0; j < jArrayList.Count; j++)
                     {
                         JObject item = jArrayList[j] as JObject;
-                        if (item.ContainsKey("name") && ((string)item["name"]).Equals(((string)apkInformation["name"])))
+                        if (item.ContainsKey("name") && ((string)item["name"]).Equals((string)apkInformation["name"]))
                         {
                             create = false;
-                            jArrayList[j]["ver"] = ((string)apkInformation["ver"]);
+                            jArrayList[j]["ver"] = (string)apkInformation["ver"];
                             break;
                         }
                     }
@@ -673,7 +673,7 @@ public class PackageManager : Singleton<PackageManager>
     private void SaveJsonData()
     {
         jObjectPackageInformation[key] = jArrayList;
-        string json = ((JObject)jObjectPackageInformation).ToString();
+        string json = jObjectPackageInformation.ToString();
 
         MHFileManager.Write(jPath, json);
     }
@@ -1318,7 +1318,7 @@ public class PackageManager : Singleton<PackageManager>
         string strPath = game.Replace(' ', '_');
         string url = string.Format("http://launcher-server.example:38172/img/apkicons/{0}.png", strPath);
 
-        Texture2D temp = null;
+        Texture2D tex = null;
         using (UnityWebRequest uwr = UnityWebRequestTexture.GetTexture(url))
         {
             uwr.disposeCertificateHandlerOnDispose = true;
@@ -1333,15 +1333,15 @@ public class PackageManager : Singleton<PackageManager>
                 Debug.Log(uwr.error);
 
                 // iconfile rescue
-                temp = new Texture2D(2, 2);
-                SetPackageInformation(temp, game);
+                tex = new Texture2D(2, 2);
+                SetPackageInformation(tex, game);
 
                 uwr.Dispose();
             }
             else
             {
-                temp = DownloadHandlerTexture.GetContent(uwr);
-                byte[] pngData = temp.EncodeToPNG();
+                tex = DownloadHandlerTexture.GetContent(uwr);
+                byte[] pngData = tex.EncodeToPNG();
 
                 SaveThumbnail(path, pngData);
 
@@ -1349,9 +1349,9 @@ public class PackageManager : Singleton<PackageManager>
             }
         }
 
-        if (temp != null)
+        if (tex != null)
         {
-            SetPackageInformation(temp, game);
+            SetPackageInformation(tex, game);
         }
     }
 
@@ -1554,9 +1554,9 @@ public class PackageManager : Singleton<PackageManager>
 
         if (packageZip != null)
         {
-            string pathForDocumentsFile = package.Substring(package.LastIndexOf('\\')).Replace(".zip", "");
-            string createTarget = "Patches" + pathForDocumentsFile;
-            string extractTarget = "Games" + pathForDocumentsFile + pathForDocumentsFile;
+            string strPackageFolder = package.Substring(package.LastIndexOf('\\')).Replace(".zip", "");
+            string createTarget = "Patches" + strPackageFolder;
+            string extractTarget = "Games" + strPackageFolder + strPackageFolder;
 
             createTarget = @"C:\Fentador\Fentador\" + createTarget;
             extractTarget = @"C:\Fentador\Fentador\" + extractTarget;
@@ -1711,7 +1711,7 @@ public class PackageManager : Singleton<PackageManager>
     }
     // ---------------------
 
-    public void Run(string p)
+    public void Run(string package)
     {
         Singleton<LauncherUICommandPost>.Instance.PackageCheck(true);
         if (Application.platform == RuntimePlatform.Android)// android os
@@ -1719,8 +1719,8 @@ public class PackageManager : Singleton<PackageManager>
             if (nu != null)
             {
                 SerialDisconnect();
-                SetPermission(p);
-                if (nu.CallStatic<bool>("RunApp", p))
+                SetPermission(package);
+                if (nu.CallStatic<bool>("RunApp", package))
                 {
                     SerialDisconnect();
                     return;
@@ -1736,13 +1736,13 @@ public class PackageManager : Singleton<PackageManager>
             MHSerialInterface.Instance.SetActive(false);
             try
             {
-                string name = p.Substring(p.LastIndexOf('\\') + 1).Replace(".exe", "");
+                string name = package.Substring(package.LastIndexOf('\\') + 1).Replace(".exe", "");
                 if (MHFileManager.ProcessCheck(name)) 
                 {
                     return;
                 }
 
-                Process.Start(p);
+                Process.Start(package);
             }
             catch (Exception)
             {
@@ -1861,8 +1861,8 @@ public class PackageManager : Singleton<PackageManager>
                 {
                     MHFileManager.CreateDirectory("temp");
                     stringBuilder.AppendLine(strUpdateTitle);
-                    stringBuilder.AppendLine(string.Format("LAUNCHER VER_{0}", ((string)catchData["ver"]).ToString()));
-                    launcherDownloadVer = ((string)catchData["ver"]).ToString();
+                    stringBuilder.AppendLine(string.Format("LAUNCHER VER_{0}", (string)catchData["ver"]));
+                    launcherDownloadVer = (string)catchData["ver"];
                     launcherDownloadUri = ((string)catchData["uri"]).ToString();
                 }
                 uwr.Dispose();
@@ -1956,9 +1956,9 @@ public class PackageManager : Singleton<PackageManager>
         string[] fileList = Directory.Exists(sourcepath) ? Directory.GetFiles(sourcepath) : new string[0];
         for (int i = 0; i < fileList.Length; i++)
         {
-            string msg = fileList[i];
-            string copyMsg = targetpath + msg.Substring(msg.LastIndexOf('/'));
-            File.Copy(fileList[i], copyMsg, true);
+            string sourceFile = fileList[i];
+            string targetFile = targetpath + sourceFile.Substring(sourceFile.LastIndexOf('/'));
+            File.Copy(fileList[i], targetFile, true);
         }
     }
 
@@ -2002,10 +2002,9 @@ public class PackageManager : Singleton<PackageManager>
     }
     private void PackageReset()
     {
-        string removeFileName = @jPath;
         try
         {
-            File.Delete(removeFileName);
+            File.Delete(jPath);
             Debug.LogError($"package Remove Ok");
         }
         catch (Exception e)
@@ -2457,12 +2456,12 @@ public class PackageManager : Singleton<PackageManager>
         return thumbnail;
     }
 
-    public object GetPackage(string key, int v)
+    public object GetPackage(string key, int type)
     {
         string changeKey = key;
-        if (v < 2)
+        if (type < 2)
         {
-            if (v == 0)
+            if (type == 0)
             {
                 changeKey = key + "(MASTER)";
             }
