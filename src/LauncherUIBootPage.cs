@@ -10,7 +10,7 @@ public class LauncherUIBootPage : Singleton<LauncherUIBootPage>{
     private Text verText;    
     Transform m_transQuadrangle;
 
-    private Image image, imageLine;
+    private Image imageTitle, imageLine;
     Sprite[] sprites;
 
     int m_nRet;
@@ -30,7 +30,7 @@ public class LauncherUIBootPage : Singleton<LauncherUIBootPage>{
 
         m_transQuadrangle = m_goBootPanel.transform.Find("Quadrangle Image").transform;
 
-        image = m_goBootPanel.transform.Find("Inch Image").GetComponent<Image>();
+        imageTitle = m_goBootPanel.transform.Find("Inch Image").GetComponent<Image>();
         imageLine = m_goBootPanel.transform.Find("Line Image").GetComponent<Image>();
 
         sprites = new Sprite[4];
@@ -43,7 +43,7 @@ public class LauncherUIBootPage : Singleton<LauncherUIBootPage>{
         // sprites throws.
         int nType = SingletonA<Config>.Instance.GetValueInt("type");        
 
-        image.sprite = sprites[nType];
+        imageTitle.sprite = sprites[nType];
 
         // The progress line starts empty and LoopTransformImage fills it.
         imageLine.fillAmount = 0;
@@ -85,10 +85,10 @@ public class LauncherUIBootPage : Singleton<LauncherUIBootPage>{
     {
         // Fill rate is 0.5 per second, so the bar is full after 2 seconds, and the page still
         // waits the whole 5 seconds before returning 1.
-        float fTemp = 5.0f;
-        while (fTemp > 0)
+        float fRemainTime = 5.0f;
+        while (fRemainTime > 0)
         {
-            fTemp -= Time.deltaTime;
+            fRemainTime -= Time.deltaTime;
             if (imageLine.fillAmount < 1)
             {
                 imageLine.fillAmount += Time.deltaTime * 0.5f;

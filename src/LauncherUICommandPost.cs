@@ -36,7 +36,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
     private List<PackageInformation> packages;
     //셋팅 이미지 
     private Image m_imgSetting;
-    private int nShowItemCount { get; set; }
+    private int nLastItemIndex { get; set; }
 
     [SerializeField] int nLastBottomIndex { get; set; }
 
@@ -75,7 +75,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
             prefabPackageItems[i].UnSelectItem();
             prefabPackageItems[i].SetBackground(i % 2);
             // Ends as Count - 1; it stays unchanged when the list is empty.
-            nShowItemCount = i;
+            nLastItemIndex = i;
         }
         nSelectPageIndex = 0;
         nSelectItemIndex = 0;
@@ -230,7 +230,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
 
         m_goPackageCheck = GameObject.Find("Package Run Check Image").gameObject;
         m_goLodingImage = m_goPackageCheck.transform.Find("Loding Image").gameObject;
-        m_goRunText = m_goPackageCheck.transform.Find("Run Text").GetComponent<Text>();
+        m_txtRun = m_goPackageCheck.transform.Find("Run Text").GetComponent<Text>();
         m_goPackageCheck.transform.localPosition = Vector3.zero;
         // The package-check overlay starts hidden. While it is active, both touch and keypad input
         // are ignored.
@@ -311,27 +311,27 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
 
         // Several overlapping objects can be hit at once, so precedence follows array order, and a
         // later check prevents an item from taking a tap that also hit a tab or the Setting image.
-        GameObject[] cDT = MHGameObjectManager.GetClickedObjects2D(new Vector2(x, y), Camera.main);
+        GameObject[] clickedObjects = MHGameObjectManager.GetClickedObjects2D(new Vector2(x, y), Camera.main);
 
         SingletonA<InputDisplay>.Instance.Display(x, y); 
         
-        if (cDT == null)
+        if (clickedObjects == null)
         {
             SingletonA<AudioPlayer>.Instance.Play("MissA", "MissA1", false);
             return false;
         }
-        for (int i = 0; i < cDT.Length; i++)
+        for (int i = 0; i < clickedObjects.Length; i++)
         {
-            GameObject go = cDT[i];
+            GameObject go = clickedObjects[i];
             if (go.name.Contains("Tab"))
             {
-                string[] cSel = go.name.Split(' ');
+                string[] tabNameParts = go.name.Split(' ');
                 SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
                 StartCoroutine(SingletonA<InputDisplay>.Instance.HideObjcet(wait));
 
                 // Tab objects must be named "<word> <index>" with the index second; int.Parse
                 // throws on any other form.
-                nSelectTabIndex = int.Parse(cSel[1]);
+                nSelectTabIndex = int.Parse(tabNameParts[1]);
                 nSelectIndex = 1;
                 nSelectItemIndex = 0;
                 nLastTopIndex = 0;
@@ -343,20 +343,20 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
             }
             else if (go.name.Contains("UserPackageGame"))
             {
-                bool b = false;
-                for (int k= 0; k < cDT.Length; k++)
+                bool bOverlapped = false;
+                for (int k= 0; k < clickedObjects.Length; k++)
                 {
-                    string name = cDT[k].name;
+                    string name = clickedObjects[k].name;
                     // An item that shares the hit list with a tab, the Setting image or "Dummy
                     // Image" is ignored, so taps on overlapping controls or masked areas do not
                     // start a package.
                     if (name.Contains("Tab") || name.Contains("Setting") || name.Contains("Dummy Image"))
                     {
-                        b = true;
+                        bOverlapped = true;
                     }
                 }
 
-                if (b ==false) 
+                if (bOverlapped ==false) 
                 {
                     SelectSetting(false);
                     SelectTabAction(nSelectTabIndex, true);
@@ -849,7 +849,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
 
 
     private GameObject m_goLodingImage;
-    private Text m_goRunText;
+    private Text m_txtRun;
 
     /// <summary> 패키지 체크 </summary>
     /// <param name="start"> 패키지체크 활성/비활성 </param>
@@ -860,9 +860,9 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
         if (bIsCheckRun)
         {
             if (txt == null)
-                m_goRunText.text = strIsRunContent;
+                m_txtRun.text = strIsRunContent;
             else
-                m_goRunText.text = txt;
+                m_txtRun.text = txt;
 
             if (coLoadingProgess != null)
                 StopCoroutine(coLoadingProgess);
@@ -884,20 +884,20 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
     /// Applies PackageCheck about three seconds later. Any earlier pending delayed call is
     /// cancelled, so only the latest request takes effect.
     /// </summary>
-    public void DelayPackageCheck(bool v, string p)
+    public void DelayPackageCheck(bool start, string txt)
     {
         if (coCheckTimer != null)
             StopCoroutine(coCheckTimer);
-        coCheckTimer = StartCoroutine(CheckTimer(3.0f, v, p));
+        coCheckTimer = StartCoroutine(CheckTimer(3.0f, start, txt));
     }
     private Coroutine coCheckTimer;
 
     /// <summary> 시간 지났을 때 체크 </summary>
     /// <param name="time">시간</param>
-    /// <param name="v"></param>
-    /// <param name="p"></param>
+    /// <param name="start"></param>
+    /// <param name="txt"></param>
     /// <returns></returns>
-    private IEnumerator CheckTimer(float time, bool v, string p)
+    private IEnumerator CheckTimer(float time, bool start, string txt)
     {
         float ftime = 0;
         // Counts frame time instead of using WaitForSeconds, so the delay follows Time.deltaTime
@@ -907,7 +907,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
             ftime += Time.deltaTime;
             yield return null;
         }
-        PackageCheck(v, p);
+        PackageCheck(start, txt);
     }
 
     /// <summary> 패키지 체크 코루틴 </summary>
@@ -949,10 +949,10 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
     WaitForSeconds wait;
 
     /// <summary>
-    /// Switches every tab to Off and then, when on is true, lights only tab k. k must be 0–2
-    /// whenever on is true.
+    /// Switches every tab to Off and then, when on is true, lights only the tab at tabIndex, which
+    /// must be 0–2 whenever on is true.
     /// </summary>
-    private void SelectTabAction(int k, bool on)
+    private void SelectTabAction(int tabIndex, bool on)
     {
         for (int i = 0; i < 3; i++)
         {
@@ -961,8 +961,8 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
         }
         if (on)
         {
-            m_gosTabOn[k].SetActive(true);
-            m_gosTabOff[k].SetActive(false);
+            m_gosTabOn[tabIndex].SetActive(true);
+            m_gosTabOff[tabIndex].SetActive(false);
         }
 
 

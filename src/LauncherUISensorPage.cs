@@ -38,11 +38,11 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
     GameObject overlayImage;
 
     /// <summary>
-    /// Converts the numeric code k to a binary digit string and lights one sensor per digit: '1' is
-    /// OK (green), '0' is ERROR (red). For example, k = 13 gives "1101", shown as sensors 4,3,1 OK
+    /// Converts errorCode to a binary digit string and lights one sensor per digit: '1' is
+    /// OK (green), '0' is ERROR (red). For example, errorCode = 13 gives "1101", shown as sensors 4,3,1 OK
     /// and sensor 2 ERROR.
     /// </summary>
-    public void SetSensorChecker(int k)
+    public void SetSensorChecker(int errorCode)
     {
         AcColorChange('r');
 
@@ -54,36 +54,36 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
         int cnt = 0;
         string bin = "";
 
-        // cnt is never changed, so only the k <= 0 break ends this loop. Every k, including a
+        // cnt is never changed, so only the errorCode <= 0 break ends this loop. Every value, including a
         // negative one, still terminates.
         while (cnt < 1)
         {
-            if (k <= 0)
+            if (errorCode <= 0)
                 break;
 
-            // Prepends each remainder, so bin holds the most significant bit first. For k = 5 this
+            // Prepends each remainder, so bin holds the most significant bit first. For errorCode = 5 this
             // builds "101".
-            bin = k % 2 + bin;
-            k /= 2;
+            bin = errorCode % 2 + bin;
+            errorCode /= 2;
         }
 
         // Reads the binary digits as a decimal number so that D4 pads them to four digits. "101"
-        // becomes 101, then "0101". Any k above 15 gives more than four digits, which overruns the
+        // becomes 101, then "0101". Any errorCode above 15 gives more than four digits, which overruns the
         // four-entry images array in ColorChange.
-        int count = bin.Length > 0 ? int.Parse(bin) : 0;
+        int binAsDecimal = bin.Length > 0 ? int.Parse(bin) : 0;
 
-        string b = string.Format("{0:D4}", count);
+        string bits = string.Format("{0:D4}", binAsDecimal);
 
         // With the SB config flag set, the two pairs are swapped. "0101" becomes "0101" and "0011"
         // becomes "1100", which flips which half of the sensors each bit maps to.
         if (_back)
-            b = string.Format("{0}{1}{2}{3}", b[2], b[3], b[0], b[1]);
+            bits = string.Format("{0}{1}{2}{3}", bits[2], bits[3], bits[0], bits[1]);
 
         stringBuilder.AppendLine("SENSOR CHECK RESULT\n");
 
-        for (int j = 0; j < b.Length; j++)
+        for (int j = 0; j < bits.Length; j++)
         {
-            ColorChange(j, int.Parse(b[j].ToString()));
+            ColorChange(j, int.Parse(bits[j].ToString()));
         }
 
         resultText.text = stringBuilder.ToString();
@@ -92,27 +92,25 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
     }
 
     /// <summary>
-    /// Index k is shown as SENSOR 4-k, so images[0] is labelled SENSOR 4 and images[3] is SENSOR 1.
-    /// c = 2 only resets the image to white and adds no text.
+    /// index is shown as SENSOR 4-index, so images[0] is labelled SENSOR 4 and images[3] is SENSOR 1.
+    /// state = 2 only resets the image to white and adds no text.
     /// </summary>
-    private void ColorChange(int k, int c)
+    private void ColorChange(int index, int state)
     {
-        switch (c)
+        switch (state)
         {
             case 0:
-                images[k].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strRed);
-                string s0 = string.Format("<color=red>SENSOR {0} ERROR</color>", Mathf.Abs(k - 4));
-                stringBuilder.AppendLine(s0);
+                images[index].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strRed);
+                stringBuilder.AppendLine(string.Format("<color=red>SENSOR {0} ERROR</color>", Mathf.Abs(index - 4)));
                 break;
 
             case 1:
-                images[k].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strGreen);
-                string s1 = string.Format("<color=green>SENSOR {0} OK</color>", Mathf.Abs(k - 4));
-                stringBuilder.AppendLine(s1);
+                images[index].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strGreen);
+                stringBuilder.AppendLine(string.Format("<color=green>SENSOR {0} OK</color>", Mathf.Abs(index - 4)));
                 break;
 
             case 2:
-                images[k].color = Color.white;
+                images[index].color = Color.white;
                 break;
         }
     }

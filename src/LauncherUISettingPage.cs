@@ -72,16 +72,16 @@ public class LauncherUISettingPage : Singleton<LauncherUISettingPage>
     /// Opening records a return state for the notice page. GAME_STATE.NONE means take the
     /// launcher's current state.
     /// </summary>
-    public void SetActive(bool bIsActive, GAME_STATE e = GAME_STATE.NONE)
+    public void SetActive(bool bIsActive, GAME_STATE eReturnState = GAME_STATE.NONE)
     {
         if (bIsActive)
         {
             Singleton<GameSettingPage>.Instance.CheckRegistration();
 
-            if (e == GAME_STATE.NONE)
+            if (eReturnState == GAME_STATE.NONE)
                 Singleton<LauncherUINoticePage>.Instance.SetLastState(LauncherMainScript.eGAME_STATE);
             else
-                Singleton<LauncherUINoticePage>.Instance.SetLastState(e);
+                Singleton<LauncherUINoticePage>.Instance.SetLastState(eReturnState);
         }
 
         _objSettingPanel.SetActive(bIsActive);

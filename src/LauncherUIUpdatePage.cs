@@ -172,12 +172,12 @@ public class LauncherUIUpdatePage : Singleton<LauncherUIUpdatePage>
 
 
     // UnPakcage
-    public void SetUpdatePackage(float p)
+    public void SetUpdatePackage(float progress)
     {
     }
 
 
-    public void SetDownload(float p)
+    public void SetDownload(float progress)
     {
         if (!m_goWaitpage.activeSelf)
         {

@@ -21,7 +21,7 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
     //WaringPageUI
     private Coroutine coLoadingProgess;
 
-    private Image m_goLodingImage;
+    private Image m_imgLoading;
     private GameObject m_goBootPackageCheck;
 
     public void StartA()
@@ -42,7 +42,7 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
         }
 
         m_goBootPackageCheck = m_goWarningPanel.transform.Find("Boot Check Image").gameObject;
-        m_goLodingImage = m_goBootPackageCheck.transform.Find("Loading Image").GetComponent<Image>();
+        m_imgLoading = m_goBootPackageCheck.transform.Find("Loading Image").GetComponent<Image>();
     }
 
     public void StartShow()
@@ -70,12 +70,12 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
     /// </summary>
     private void RunWarningPage()
     {
-        int t = m_nLoadingPageIndex - 1;
+        int nPrevIndex = m_nLoadingPageIndex - 1;
 
-        if (t < 0)
-            t = m_goWarningRootObject.transform.childCount - 1;
+        if (nPrevIndex < 0)
+            nPrevIndex = m_goWarningRootObject.transform.childCount - 1;
 
-        m_agoWarningObjects[t].SetActive(false);
+        m_agoWarningObjects[nPrevIndex].SetActive(false);
         m_agoWarningObjects[m_nLoadingPageIndex].SetActive(true);
         m_nLoadingPageIndex++;
 
@@ -171,7 +171,7 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
 
         while (bIsCheckRun)
         {
-            m_goLodingImage.transform.Rotate(0, 0, -300 * Time.deltaTime);
+            m_imgLoading.transform.Rotate(0, 0, -300 * Time.deltaTime);
             yield return null;
         }
 

@@ -99,12 +99,12 @@ public class PrefabPackageItem : MonoBehaviour
 
     }
 
-    public void SetItem(int i, PackageInformation packageInformation)
+    public void SetItem(int index, PackageInformation packageInformation)
     {
         if (!bIsUI)
             SetUI();
 
-        index = i;
+        this.index = index;
         strName = packageInformation.name;
 
         // A name marked (MASTER) or (SLAVE) is a linked multiplayer entry. key holds the name
