@@ -32,7 +32,7 @@ public class Game01MainScript : MonoBehaviour {
         // Fixed portrait full-screen resolution and no screen sleep, since the kiosk runs
         // unattended.
         Screen.SetResolution(1080, 1920, true);
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
     }
 
     private void Start() {

@@ -308,36 +308,36 @@ public class Game01UISettingPage : Singleton<Game01UISettingPage> {
     /// Matches the row by the grandparent's name, so the up, down and toggle images must sit two
     /// levels below a row named in parents.
     /// </summary>
-    private void IndexCheck(GameObject gameObject) {
+    private void IndexCheck(GameObject goClicked) {
 
         OnAllUnselect();
         // 플레이 시간 조정
-        if (gameObject.transform.parent.parent.name.Equals(parents[0])) {
+        if (goClicked.transform.parent.parent.name.Equals(parents[0])) {
             nSelectIndex = 0;
       
-            if (gameObject.name.Equals(subParents[0])) {
+            if (goClicked.name.Equals(subParents[0])) {
                 OnValuesChange(true);
             }
-            else if(gameObject.name.Equals(subParents[1])) {
+            else if(goClicked.name.Equals(subParents[1])) {
                 OnValuesChange(false);
             }
             
         }
         // 총 게임횟수
-        else if (gameObject.transform.parent.parent.name.Equals(parents[1])) {
+        else if (goClicked.transform.parent.parent.name.Equals(parents[1])) {
             nSelectIndex = 1;
 
-            if (gameObject.name.Equals(subParents[0])) {
+            if (goClicked.name.Equals(subParents[0])) {
                 OnValuesChange(true);
             }
-            else if (gameObject.name.Equals(subParents[1])) {
+            else if (goClicked.name.Equals(subParents[1])) {
                 OnValuesChange(false);
             }
 
         }
         // 타격이펙트
         // 설정 변경
-        else if (gameObject.transform.parent.parent.name.Equals(parents[2])) {
+        else if (goClicked.transform.parent.parent.name.Equals(parents[2])) {
             nSelectIndex = 2;
             OnValuesChange();
         }

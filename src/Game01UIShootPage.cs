@@ -37,8 +37,8 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
 
     private int m_nSelectIndex;
     
-    public System.Collections.Generic.List<object> userHistoryList;
-    public System.Collections.Generic.List<Game01UIShootPage.UserShootHistory> userShootHistory;
+    public List<object> userHistoryList;
+    public List<UserShootHistory> userShootHistory;
     
     private int m_nHistoryIndex;
     private int nSelectIndex;
@@ -84,11 +84,11 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
         float fSizeDiv = 32f / nScreenDiv;
         // The shotpointsize setting is scaled by 0.02, so a setting of 50 with a divisor of 32
         // gives a scale of 1.0.
-        float f = (SingletonA<Config>.Instance.GetValueInt("shotpointsize") * 0.02f) * fSizeDiv;
+        float fScale = (SingletonA<Config>.Instance.GetValueInt("shotpointsize") * 0.02f) * fSizeDiv;
 
         // Scales the shared prefab itself, so every bullet created after this call takes the new
         // size.
-        m_goBulletPrefab.transform.localScale = new Vector3(f, f, f);
+        m_goBulletPrefab.transform.localScale = new Vector3(fScale, fScale, fScale);
     }
 
     /// <summary>
@@ -428,9 +428,9 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
 
             // Only shown shots go into the history used by Clear and Back.
             if (sResult.Equals("HitA"))
-                userShootHistory.Add(new Game01UIShootPage.UserShootHistory(fPointX, fPointY, true));
+                userShootHistory.Add(new UserShootHistory(fPointX, fPointY, true));
             else if(sResult.Equals("MissA"))
-                userShootHistory.Add(new Game01UIShootPage.UserShootHistory(fPointX, fPointY, false));
+                userShootHistory.Add(new UserShootHistory(fPointX, fPointY, false));
 
             CheckUsedUpAllBullet();
         }
@@ -444,16 +444,16 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
     /// <returns></returns>
     bool CheckUsedUpAllBullet()
     {
-        int i;
+        int nBulletCount;
         // The per-target setting decides whether the limit counts all bullets fired or only hits.
         if (SingletonA<Setting>.Instance.GetValueBool("bIsToBulletUsed", m_nIndex))
-            i = (int)Game01DataPlayer.fBulletCount;
+            nBulletCount = (int)Game01DataPlayer.fBulletCount;
         else
-            i = (int)Game01DataPlayer.fHitBullet;
+            nBulletCount = (int)Game01DataPlayer.fHitBullet;
 
         // 지정된 총을 다 쐈으면서, timeout이 아닐때
         if (SingletonA<Setting>.Instance.GetValueInt("nLimitBulletCount", m_nIndex)
-            <= i && !m_bTimeOut)
+            <= nBulletCount && !m_bTimeOut)
         {
             // notify page를 보여준다.
             m_sNotifyMessage = "GoodShoot";
@@ -724,15 +724,15 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
         yield return null;
         // Reads the snapshot at m_nHistoryIndex; since Clear inserts at the front, each Back press
         // steps one attempt further into the past.
-        System.Collections.Generic.List<Game01UIShootPage.UserShootHistory> temp = userHistoryList[m_nHistoryIndex] as System.Collections.Generic.List<Game01UIShootPage.UserShootHistory>;
+        List<UserShootHistory> shootHistory = userHistoryList[m_nHistoryIndex] as List<UserShootHistory>;
         
         float fMag = m_tfCanvas.rect.width / Screen.width;
 
         yield return null;
 
-        for (int i = 0; i < temp.Count; i++)
+        for (int i = 0; i < shootHistory.Count; i++)
         {
-            MHGameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((temp[i].x - Screen.width / 2) * fMag, (temp[i].y - Screen.height / 2) * fMag));
+            MHGameObjectManager.CreateGameObject(m_goBulletList, m_goBulletPrefab, new Vector2((shootHistory[i].x - Screen.width / 2) * fMag, (shootHistory[i].y - Screen.height / 2) * fMag));
             
             // Child i matches bullet i, because ClearDisaply removed the old bullets before this
             // runs. The counters follow the redrawn bullets, so the next shot is numbered after them.
@@ -741,7 +741,7 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
             text.text = (i + 1).ToString();
 
             // 미스결과 메시지 표시
-            if (temp[i].hit == false)
+            if (shootHistory[i].hit == false)
             {
                 Game01DataPlayer.fMissBullet++;
                 text.color = Game01DataUtil.HexToColor(Game01DataUtil.TextColor[7]);
@@ -772,7 +772,7 @@ public class Game01UIShootPage : Singleton<Game01UIShootPage>
         if (userShootHistory.Count > 0)
         {
             // Undo를 위한 히스토리 리스트 데이터 추가.
-            System.Collections.Generic.List<Game01UIShootPage.UserShootHistory> newList = new List<UserShootHistory>(userShootHistory);
+            List<UserShootHistory> newList = new List<UserShootHistory>(userShootHistory);
             userHistoryList.Insert(0, newList);
         }
 

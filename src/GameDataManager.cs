@@ -140,8 +140,6 @@ public class Game01DataUtil {
         byte b = byte.Parse(hex.Substring(2 * 2, 2), System.Globalization.NumberStyles.HexNumber);
         byte a = byte.Parse(hex.Substring(3 * 2, 2), System.Globalization.NumberStyles.HexNumber);
 
-        Color32 color = new Color32(r, g, b, a);
-
-        return color;
+        return new Color32(r, g, b, a);
     }
 }

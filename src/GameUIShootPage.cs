@@ -260,14 +260,14 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
 
         string sShootType = ""; // HitH, MissB
 
-        bool temp = false;
+        bool isPlateHit = false;
 
         if (clickedGO != null && clickedGO.name.Contains("TargetPlate"))
         {
-            temp = true;
+            isPlateHit = true;
         }
 
-        if (temp)
+        if (isPlateHit)
         {
             shootedTarget = clickedGO;
             sShootType = "HitH";
@@ -589,7 +589,7 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         // Captures a centred 9:16 strip of the screen into the slot for m_nRoundIndex. For
         // example, on a 1920×1080 screen the strip is 607 px wide, starting at x≈656. ReadPixels
         // needs a rendered frame, such as after WaitForEndOfFrame.
-        Game01DataUtil.m_ttTexture2Ds[m_nRoundIndex] = new Texture2D((int)(Screen.height / 1.7777778f), (int)Screen.height, TextureFormat.RGB24, false);
+        Game01DataUtil.m_ttTexture2Ds[m_nRoundIndex] = new Texture2D((int)(Screen.height / 1.7777778f), Screen.height, TextureFormat.RGB24, false);
         Game01DataUtil.m_ttTexture2Ds[m_nRoundIndex].ReadPixels(new Rect(Screen.width / 2 - Screen.height / 1.7777778f / 2, 0, Screen.height / 1.7777778f, Screen.height), 0, 0);
         Game01DataUtil.m_ttTexture2Ds[m_nRoundIndex].Apply();
     }
@@ -806,29 +806,29 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
     }
     GameObject CreateTargetPlate(int _index, string colliderType)
     {
-        GameObject tempObject = null;
+        GameObject targetPlate = null;
 
         if (colliderType == "circle")
         {
-            tempObject = Instantiate(PREFAB_CIRCLE, listGoTargets[_index].transform);
-            tempObject.transform.name = "TargetPlate_" + "Green_Circle" + "_";
+            targetPlate = Instantiate(PREFAB_CIRCLE, listGoTargets[_index].transform);
+            targetPlate.transform.name = "TargetPlate_" + "Green_Circle" + "_";
         }
         else if (colliderType == "square")
         {
-            tempObject = Instantiate(PREFAB_SQUARE, listGoTargets[_index].transform);
-            tempObject.transform.name = "TargetPlate_" + "Red_Square" + "_";
+            targetPlate = Instantiate(PREFAB_SQUARE, listGoTargets[_index].transform);
+            targetPlate.transform.name = "TargetPlate_" + "Red_Square" + "_";
         }
         else if (colliderType == "triangle")
         {
-            tempObject = Instantiate(PREFAB_TRIANGLE, listGoTargets[_index].transform);
-            tempObject.transform.name = "TargetPlate_" + "Blue_Triangle" + "_";
+            targetPlate = Instantiate(PREFAB_TRIANGLE, listGoTargets[_index].transform);
+            targetPlate.transform.name = "TargetPlate_" + "Blue_Triangle" + "_";
         }
         else
         {
             Debug.LogError("colliderType is wrong");
         }
 
-        return tempObject;
+        return targetPlate;
     }
 
     void SwapTargets()
@@ -891,9 +891,9 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
             // With 9 colour-shape pairs and 10 numbers, index 9 reuses pair 0 but gets number slot
             // 9. A board of more than 9 plates can therefore repeat a colour-shape pair, and one
             // of more than 10 can repeat a number.
-            selectStr[0] = strList[(i % strList.Count)].Split('_')[0];
-            selectStr[1] = strList[(i % strList.Count)].Split('_')[1];
-            selectStr[2] = intList[(i % intList.Count)].ToString();
+            selectStr[0] = strList[i % strList.Count].Split('_')[0];
+            selectStr[1] = strList[i % strList.Count].Split('_')[1];
+            selectStr[2] = intList[i % intList.Count].ToString();
 
             if (listGoTargets[i].transform.childCount > 0)
             {
@@ -931,12 +931,12 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         // empty list throws.
         while (_number > 0)
         {
-            int temp = UnityEngine.Random.Range(0, targetList.Count);
+            int pickIndex = UnityEngine.Random.Range(0, targetList.Count);
             // Picks without repeats by removing each chosen slot from a copy of the target list.
             // The command list holds the plate (child 0), not the slot, because Shooting reports
             // the plate object that was hit.
-            commandedTargetList.Add(targetList[temp].transform.GetChild(0).gameObject);
-            targetList.RemoveAt(temp);
+            commandedTargetList.Add(targetList[pickIndex].transform.GetChild(0).gameObject);
+            targetList.RemoveAt(pickIndex);
             _number--;
         }
     }
@@ -985,9 +985,9 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
     /// <summary>
     /// Setting the flag to true is what lets Shooting register real hits.
     /// </summary>
-    void SetLimitTime(bool _type, float _time = 0)
+    void SetLimitTime(bool _isRound, float _time = 0)
     {
-        m_bIsRound = _type;
+        m_bIsRound = _isRound;
         limitTimer = _time;
     }
 
@@ -1027,9 +1027,9 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
             // null when it is stopped.
             StopCoroutine(corHitSign);
             #region init
-            foreach (Transform temp in tfHitSign)
+            foreach (Transform tfSign in tfHitSign)
             {
-                temp.GetComponent<RectTransform>().localPosition = Vector2.zero;
+                tfSign.GetComponent<RectTransform>().localPosition = Vector2.zero;
             }
             #endregion
             return;
@@ -1038,9 +1038,9 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
         corHitSign = StartCoroutine(CorHitSign(_hitType, _position));
     }
 
-    void HitCommandEffect(bool _type)
+    void HitCommandEffect(bool _isHit)
     {
-        if (_type)
+        if (_isHit)
         {
             animHitCommandEffect.Play("HitCommandEffect_goodShot", -1, 0);
         }
@@ -1053,18 +1053,18 @@ public class GameUIShootPage : Singleton<GameUIShootPage>
     void FullChance()
     {
         intChance = tfInfoChanceList.childCount;
-        foreach (Transform temp in tfInfoChanceList)
+        foreach (Transform tfChance in tfInfoChanceList)
         {
-            temp.gameObject.SetActive(true);
+            tfChance.gameObject.SetActive(true);
         }
     }
 
     void FullLife()
     {
         intLife = tfInfoLifeList.childCount;
-        foreach (Transform temp in tfInfoLifeList)
+        foreach (Transform tfLife in tfInfoLifeList)
         {
-            temp.gameObject.SetActive(true);
+            tfLife.gameObject.SetActive(true);
         }
     }
     #endregion
